@@ -311,7 +311,7 @@ namespace Ralrotix.Web.Controls
                 {
                     writer.Write("&nbsp;&nbsp;");
                     writer.Write("到第");
-                    writer.Write("<input id=\"" + UniqueID + "\" type=\"text\" onkeypress=\"if(event.keyCode==13){location.href='");
+                    writer.Write("<input id=\"" + UniqueID + "_input\" type=\"text\" onkeypress=\"if(event.keyCode==13){location.href='");
                     if (HttpContext.Current.Request.RawUrl.ToString().Contains(this.PagesName + "="))
                     {
                         // This pattern uses [^&]* rather than \d+, so a non-numeric page value
@@ -325,15 +325,15 @@ namespace Ralrotix.Web.Controls
                         writer.Write(EncodeScriptString(HttpContext.Current.Request.RawUrl.ToString() + "?" + this.PagesName + "=") + "'+this.value");
                     writer.Write(";return false;}\" class=\"page_input\"/>");
                     writer.Write("页");
-                    // The button reads the text box through its id, the same UniqueID written on
-                    // the input above.
+                    // The button reads the text box by the id written on the input above; the
+                    // "_input" suffix keeps it apart from the id of the control's own div.
                     writer.Write("<input id=\"btn" + UniqueID + "\" type=\"button\" value=\"go\" onclick=\"location.href='");
                     if (HttpContext.Current.Request.RawUrl.ToString().Contains(this.PagesName + "="))
-                        writer.Write(EncodeScriptString(Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(), "(.+" + this.PagesName + "=)([^&]*)(.*)", "$1")) + "'+" + UniqueID + ".value+'" + EncodeScriptString(Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(), "(.+" + this.PagesName + "=)([^&]*)(.*)", "$3")) + "'");
+                        writer.Write(EncodeScriptString(Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(), "(.+" + this.PagesName + "=)([^&]*)(.*)", "$1")) + "'+document.getElementById('" + UniqueID + "_input').value+'" + EncodeScriptString(Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(), "(.+" + this.PagesName + "=)([^&]*)(.*)", "$3")) + "'");
                     else if (HttpContext.Current.Request.QueryString.Count != 0)
-                        writer.Write(EncodeScriptString(HttpContext.Current.Request.RawUrl.ToString() + "&" + this.PagesName + "=") + "'+" + UniqueID + ".value");
+                        writer.Write(EncodeScriptString(HttpContext.Current.Request.RawUrl.ToString() + "&" + this.PagesName + "=") + "'+document.getElementById('" + UniqueID + "_input').value");
                     else
-                        writer.Write(EncodeScriptString(HttpContext.Current.Request.RawUrl.ToString() + "?" + this.PagesName + "=") + "'+" + UniqueID + ".value");
+                        writer.Write(EncodeScriptString(HttpContext.Current.Request.RawUrl.ToString() + "?" + this.PagesName + "=") + "'+document.getElementById('" + UniqueID + "_input').value");
                     writer.Write(";\"/>");
                 }
             }

@@ -268,17 +268,15 @@ namespace Ralrotix.Web.Controls
                     sbHtml.Append("        <td style=\"text-align:right\"><span id=\"" + clientID + "\"></span>");
                     if (this.ShowAvg)
                     {
-                        // Integer division over the count of all values, not rows. With several
-                        // fields this is total / (rows × fields), while total sums only the first
-                        // field. Throws DivideByZeroException when no row matched.
-                        sbHtml.Append("&nbsp;&nbsp;平均：" + (total / lstValue.Count));
+                        // Integer division of the first field's total over the rows. Throws
+                        // DivideByZeroException when no row matched.
+                        sbHtml.Append("&nbsp;&nbsp;平均：" + (total / lstText.Count));
                     }
                     if (this.ShowTotal)
                     {
-                        // The closing td is written only here, so with ShowTotal false the cell is
-                        // left open.
-                        sbHtml.AppendFormat("&nbsp;&nbsp;合计: {0}</td>\n", total);
+                        sbHtml.AppendFormat("&nbsp;&nbsp;合计: {0}", total);
                     }
+                    sbHtml.Append("</td>\n");
                     sbHtml.Append("    </tr>");
                     sbHtml.Append("    </table>");
                     sbHtml.Append("    </td>\n");
@@ -388,12 +386,12 @@ namespace Ralrotix.Web.Controls
                         sbHtml.Append("<tr><td colspan=\"2\" valign=\"top\">");
                         sbHtml.Append("<table cellspacing=\"0\" cellpadding=\"0\">\n");
                         sbHtml.Append("<tr><td></td><td style=\"border-bottom:1px solid black;\">&nbsp;</td></tr>");
-                        // One row per value, but lstText holds one label per row, so with more
-                        // than one field the label index runs past the end and throws.
+                        // One row per value; lstText holds one label per data row, so value i
+                        // takes the label of its row, i / fields.Length.
                         for (i = 0; i < lstValue.Count; i++)
                         {
                             sbHtml.Append("<tr>");
-                            sbHtml.Append("<td width=\"120px\" align=\"right\" style=\"padding-right:3px;\">" + HttpUtility.HtmlEncode(lstText[i]) + " </td>");
+                            sbHtml.Append("<td width=\"120px\" align=\"right\" style=\"padding-right:3px;\">" + HttpUtility.HtmlEncode(lstText[i / fields.Length]) + " </td>");
                             if (lstValue[i] > 0)
                             {
                                 // Same headroom scale as the vertical bars, so the longest bar

@@ -100,9 +100,9 @@ namespace Ralrotix.Web.Controls
             if (base.RenderUplevel)
             {
                 string clientID = this.ClientID;
-                this.AddExpandoAttribute(writer, clientID, "evaluationfunction", "SurveyRadioButtonValidatorEvaluateIsValid", false);
-                this.AddExpandoAttribute(writer, clientID, "min", this.MinCheckednumber.ToString(), false);
-                this.AddExpandoAttribute(writer, clientID, "max", this.MaxCheckedNumber.ToString(), false);
+                this.AddExpandoAttribute(null, clientID, "evaluationfunction", "SurveyRadioButtonValidatorEvaluateIsValid", false);
+                this.AddExpandoAttribute(null, clientID, "min", this.MinCheckednumber.ToString(), false);
+                this.AddExpandoAttribute(null, clientID, "max", this.MaxCheckedNumber.ToString(), false);
             }
         }
         private void AddExpandoAttribute(HtmlTextWriter writer, string controlId, string attributeName, string attributeValue, bool encode)

@@ -43,8 +43,8 @@ namespace Ralrotix.Web.UI
                 sb.AppendFormat("每页{0}条", _pageSize);
                 sb.AppendFormat("共{0}页", PageCount);
                 sb.AppendFormat("当前为第{0}页", _currentPage);
-                // Runs from 0 to PageCount inclusive, so PageCount + 1 links are written.
-                for (int i = 0; i <= PageCount; i++)
+                // One link per page, pages counting from 1.
+                for (int i = 1; i <= PageCount; i++)
                 {
                     sb.AppendFormat("<a href=\"{0}\">{1}</a>", HttpUtility.HtmlAttributeEncode(CreateUrl(i)), i.ToString());
                 }
