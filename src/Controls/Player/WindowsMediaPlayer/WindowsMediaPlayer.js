@@ -45,11 +45,6 @@ function AddEvent(element, type, handler) {
     }
 }
 
-function pageX(evt) {
-    var e = evt ? evt : window.event;
-    return e.pageX != null ? e.pageX : e.x;
-}
-
 // Plays, pauses or stops the player as isPlay and isPause say.
 function setPlayerState() {
     if (!ooMediaPlayer.controls) {
@@ -85,9 +80,11 @@ function Mute() {
     muteover();
 }
 
+// The knobs keep the distance from the mouse to their left edge while dragged, the mouse read as MovePosition reads it.
 function DownPosition(evt) {
+    var e = evt ? evt : window.event;
     isDragPosition = true;
-    positionLeftDistance = parseInt(btnWMPprogressBox.style.left, 10) - pageX(evt);
+    positionLeftDistance = parseInt(btnWMPprogressBox.style.left, 10) - (e.x ? e.x : e.pageX);
 }
 
 // Moves the media to a fraction of its duration, at the end of a drag of the progress knob.
@@ -98,14 +95,16 @@ function SetPosition(fraction) {
 }
 
 function DownVolume(evt) {
+    var e = evt ? evt : window.event;
     isDragVolume = true;
-    volumeLeftDistance = parseInt(btnWMPvoiceBox.style.left, 10) - pageX(evt);
+    volumeLeftDistance = parseInt(btnWMPvoiceBox.style.left, 10) - (e.x ? e.x : e.pageX);
 }
 
 // The volume knob travels 0..27px for volume 0..100.
 function MoveVolume(evt) {
+    var e = evt ? evt : window.event;
     if (isDragVolume) {
-        var i = Math.min(27, Math.max(0, pageX(evt) + volumeLeftDistance));
+        var i = Math.min(27, Math.max(0, (e.x ? e.x : e.pageX) + volumeLeftDistance));
         btnWMPvoiceBox.style.left = i + "px";
         if (ooMediaPlayer.settings) {
             SetVolue(Math.round(i * 100 / 27));
