@@ -107,11 +107,15 @@ namespace Ralrotix.Web.Tests
             }
         }
 
+        private static ViewContext View(string url)
+        {
+            return new ViewContext { RequestContext = new RequestContext(new Context(url), new RouteData()) };
+        }
+
         /// <summary>The pages RenderPager shows: links, [current] and "...", then prev / next.</summary>
         private static string Shown(string url, int current, int totalCount)
         {
-            ViewContext context = new ViewContext { RequestContext = new RequestContext(new Context(url), new RouteData()) };
-            string html = new RenderPager(context, current, 10, totalCount, 5).RenderHtml();
+            string html = new RenderPager(View(url), current, 10, totalCount, 5).RenderHtml();
             string pages = string.Join(" ", Regex.Matches(html, "<li> <a href=\"[^\"]*\">(\\d+)</a>|<li class=\"page\"><a[^>]*>(\\d+)|\\.\\.\\.").Cast<Match>()
                 .Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Success ? "[" + m.Groups[2].Value + "]" : "..."));
             return (html.Contains("前一页") ? "prev " : "") + pages + (html.Contains("后一页") ? " next" : "");
@@ -136,8 +140,7 @@ namespace Ralrotix.Web.Tests
         [InlineData("/list?pageIndex=&q=1", "/list?pageIndex=2&q=1")]
         public void RenderPager_SetsPageIndexInTheRequestUrl(string url, string link)
         {
-            ViewContext context = new ViewContext { RequestContext = new RequestContext(new Context(url), new RouteData()) };
-            Assert.Contains("<a href=\"" + link + "\">2</a>", new RenderPager(context, 1, 10, 30, 5).RenderHtml());
+            Assert.Contains("<a href=\"" + link + "\">2</a>", new RenderPager(View(url), 1, 10, 30, 5).RenderHtml());
         }
     }
 }

@@ -21,14 +21,17 @@ namespace Ralrotix.Web.Tests
         public const string Root = "http://127.0.0.1:8091";
         private readonly Process run;
 
+        /// <summary>The checkout the tests run from.</summary>
+        public static readonly string Top = FindTop(AppDomain.CurrentDomain.BaseDirectory);
+
+        private static string FindTop(string directory)
+        {
+            return File.Exists(Path.Combine(directory, "example", "run")) ? directory : FindTop(Path.GetDirectoryName(directory.TrimEnd('/')));
+        }
+
         public SiteFixture()
         {
-            string top = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(top, "example", "run")))
-            {
-                top = Path.GetDirectoryName(top.TrimEnd('/'));
-            }
-            ProcessStartInfo start = new ProcessStartInfo("bash", Path.Combine(top, "example", "run")) { UseShellExecute = false };
+            ProcessStartInfo start = new ProcessStartInfo("bash", Path.Combine(Top, "example", "run")) { UseShellExecute = false };
             start.EnvironmentVariables["PORT"] = "8091";
             start.EnvironmentVariables["FCGI_PORT"] = "9091";
             run = Process.Start(start);

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -12,12 +13,7 @@ namespace Ralrotix.Web.Tests
     {
         internal static string Vote(Browser respondent, params string[] fields)
         {
-            string page = respondent.Get("/Survey.aspx");
-            string[] post = new string[fields.Length + 2];
-            fields.CopyTo(post, 0);
-            post[fields.Length] = "Submit";
-            post[fields.Length + 1] = "提交";
-            return respondent.Post("/Survey.aspx", page, post);
+            return respondent.Post("/Survey.aspx", respondent.Get("/Survey.aspx"), fields.Concat(new[] { "Submit", "提交" }).ToArray());
         }
 
         private static bool IsChecked(string page, string name, string value)

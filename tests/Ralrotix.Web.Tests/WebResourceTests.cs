@@ -30,13 +30,8 @@ namespace Ralrotix.Web.Tests
                 }
             }
 
-            string top = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(top, "src", "Controls")))
-            {
-                top = Path.GetDirectoryName(top.TrimEnd('/'));
-            }
             Dictionary<string, string> types = new Dictionary<string, string> { { ".gif", "image/gif" }, { ".jpg", "image/jpeg" }, { ".css", "text/css" }, { ".js", "text/javascript" } };
-            string[] files = Directory.GetFiles(Path.Combine(top, "src", "Controls"), "*.*", SearchOption.AllDirectories).Where(f => types.ContainsKey(Path.GetExtension(f))).ToArray();
+            string[] files = Directory.GetFiles(Path.Combine(SiteFixture.Top, "src", "Controls"), "*.*", SearchOption.AllDirectories).Where(f => types.ContainsKey(Path.GetExtension(f))).ToArray();
             Assert.Equal(31, files.Length);
             foreach (string file in files)
             {
