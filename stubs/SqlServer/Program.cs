@@ -140,15 +140,18 @@ namespace SqlServerStandIn
             ushort nameLength = reader.ReadUInt16();
             string procedure = nameLength == 0xFFFF ? "#" + reader.ReadUInt16() : new string(reader.ReadChars(nameLength));
             reader.ReadUInt16(); // option flags
-            List<object> values = new List<object>();
+            object statement = null;
             List<SqliteParameter> parameters = new List<SqliteParameter>();
-            while (reader.BaseStream.Position < message.Length)
+            for (int index = 0; reader.BaseStream.Position < message.Length; index++)
             {
                 string name = new string(reader.ReadChars(reader.ReadByte()));
                 reader.ReadByte(); // status flags
                 object value = ReadValue(reader);
-                values.Add(value);
-                if (values.Count > 2)
+                if (index == 0)
+                {
+                    statement = value;
+                }
+                else if (index > 1)
                 {
                     parameters.Add(new SqliteParameter(name, value));
                 }
@@ -159,7 +162,7 @@ namespace SqlServerStandIn
                 reply.Done(0xFE, 0x02, 0, 0);
                 return;
             }
-            Execute((string)values[0], parameters, reply, true);
+            Execute((string)statement, parameters, reply, true);
         }
 
         private static object ReadValue(BinaryReader reader)
