@@ -398,7 +398,7 @@ namespace Ralrotix.Web.Controls
                                 // fills about 95% of maxWidth.
                                 width = (maxWidth * 1.0) * lstValue[i] / maxValue;
                                 sbHtml.Append("<td style=\"background-color:White; border-left:1px solid black;border-right:1px solid black;\">");
-                                sbHtml.Append("<div style=\"display:inline;margin-bottom:3px;background-color:");
+                                sbHtml.Append("<div style=\"display:inline-block;margin-bottom:3px;background-color:");
                                 sbHtml.Append(System.Drawing.ColorTranslator.ToHtml(lstcolor[color]));
                                 sbHtml.Append("; width:" + width.ToString("F") + "px; overflow:hidden;height:5px;cursor:pointer;\" title=\"" + lstValue[i] + "\" onclick=\"ReportGraphComputer(this,'" + clientID + "')\"></div>");
                                 // Share of the total as a percentage with two decimals. A zero
@@ -406,6 +406,11 @@ namespace Ralrotix.Web.Controls
                                 // values.
                                 sbHtml.Append(" " + (100 * (lstValue[i] * 1.0 / total)).ToString("n2") + "%");
                                 sbHtml.Append("</td>");
+                            }
+                            color++;
+                            if (color == lstcolor.Count)
+                            {
+                                color = 0;
                             }
                             sbHtml.Append("</tr>");
                         }

@@ -31,14 +31,14 @@ namespace Ralrotix.Web.Tests
         }
 
         [Fact]
-        public void ReportGraph_Vertical_LabelsEachValueWithItsRowAndClosesTheHeaderWithoutTotal()
+        public void ReportGraph_Vertical_LabelsEachValueWithItsRowInItsFieldsColourAndClosesTheHeaderWithoutTotal()
         {
             string page = new Browser().Get("/Widgets.aspx");
             string graph = Graph(page, "PageGraph");
             Assert.Contains("<span id=\"PageGraph_computer\"></span>&nbsp;&nbsp;平均：90</td>", graph);
             Assert.DoesNotContain("合计", graph);
-            Assert.Equal(new[] { "首页 285.71 120 66.67", "首页 71.43 30 16.67", "列表 142.86 60 33.33", "列表 107.14 45 25.00" },
-                Matches(graph, "padding-right:3px;\">(\\w+) </td><td[^>]*><div style=\"[^\"]*; width:([\\d.]+)px;[^\"]*\" title=\"(\\d+)\"[^>]*></div> ([\\d.]+)%</td>"));
+            Assert.Equal(new[] { "首页 #5EC707 285.71 120 66.67", "首页 #3366CC 71.43 30 16.67", "列表 #5EC707 142.86 60 33.33", "列表 #3366CC 107.14 45 25.00" },
+                Matches(graph, "padding-right:3px;\">(\\w+) </td><td[^>]*><div style=\"display:inline-block;[^\"]*background-color:(#\\w+); width:([\\d.]+)px;[^\"]*\" title=\"(\\d+)\"[^>]*></div> ([\\d.]+)%</td>"));
             Assert.Single(Regex.Matches(page, "function ReportGraphComputer"));
         }
 
