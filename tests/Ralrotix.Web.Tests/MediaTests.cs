@@ -32,7 +32,7 @@ namespace Ralrotix.Web.Tests
             Assert.Contains("swfobject.embedSWF(\"/Flash/movie.swf\", \"Movie\", \"300px\", \"200px\", \"9.0.0\", \"/Flash/expressInstall.swf\", flashvars, params, attributes);", page);
             Assert.Contains("var flashvars = {};\nflashvars.title = \"Hello\";\nvar params = {};", page);
 
-            Assert.Contains("<div id=\"clip1\">视频播放</div>\n<script type=\"text/javascript\">\njwplayer(\"clip1\").setup({\n    flashplayer: \"/Flash/jwplayer.swf\",\n    file: \"/media/clip1.mp4\",\n"
+            Assert.Contains("<div id=\"clip1\">视频播放</div>\n<script type=\"text/javascript\">\njwplayer(\"clip1\").setup({\n    flashplayer: \"/Flash/jwplayer.swf\",\n    file: \"/media/tone.wav\",\n"
                 + "    controlbar: \"bottom\",\n    image: \"/media/clip1.jpg\",\n    width: \"320px\",\n    height: \"180px\",\n    events: {\n        onTime: function (event) {\nshowTime(event);\n", page);
             Assert.Contains("jwplayer(\"clip2\").setup({\n    flashplayer: \"/Flash/jwplayer.swf\",\n    file: \"/media/clip2.mp4\",\n    controlbar: \"bottom\",\n    width: \"100%\",\n    height: \"100%\"});", page);
 
@@ -48,7 +48,7 @@ namespace Ralrotix.Web.Tests
             string page = new Browser().Get("/Media.aspx");
             string head = Head(page);
             Assert.Single(Regex.Matches(head, "<Script id=\"WindowsMediaPlayerJS\" language=\"javascript\" type=\"text/javascript\" src=\"/WebResource.axd"));
-            Assert.Single(Regex.Matches(head, "function LoadPlayer\\(\\) \\{\n    oPlayer = new MediaPlayer\\(\"400\", \"270\", \"/media/talk.wma\", false, true\\);\n    oPlayer.Init\\(\\);"));
+            Assert.Single(Regex.Matches(head, "function LoadPlayer\\(\\) \\{\n    oPlayer = new MediaPlayer\\(\"400\", \"270\", \"/media/tone.wav\", false, false\\);\n    oPlayer.Init\\(\\);"));
             Assert.Contains("strMMSPlayer = \"<embed id=\\\"mediaPlayer\\\" name=\\\"mediaPlayer\\\" width=", head);
             Assert.Contains("SetPosition(i / 170);", head);
             Assert.Contains("if (i > -1 && i < 171) {", head);
