@@ -13,6 +13,13 @@
         return ("0" + Math.floor(seconds / 60)).slice(-2) + ":" + ("0" + seconds % 60).slice(-2);
     }
 
+    // The plug-in's calls do not throw: a refused play or full screen leaves the state as it was.
+    function quietly(promise) {
+        if (promise) {
+            promise["catch"](function () { });
+        }
+    }
+
     function WmpPlayer(embed) {
         var video = document.createElement("video");
         var autoStart = !/^(0|false)$/i.test(embed.getAttribute("autostart"));
@@ -27,10 +34,7 @@
         }
 
         function play() {
-            var playing = video.play();
-            if (playing) {
-                playing["catch"](function () { });
-            }
+            quietly(video.play());
         }
 
         this.controls = {
@@ -52,7 +56,7 @@
         };
         Object.defineProperties(this, {
             URL: {
-                get: function () { return video.currentSrc || video.src; },
+                get: function () { return video.src; },
                 set: function (value) {
                     video.src = value;
                     if (autoStart) {
@@ -86,10 +90,7 @@
             fullScreen: {
                 get: function () { return document.fullscreenElement == video; },
                 set: function (value) {
-                    var changing = value ? video.requestFullscreen() : document.exitFullscreen();
-                    if (changing) {
-                        changing["catch"](function () { });
-                    }
+                    quietly(value ? video.requestFullscreen() : document.exitFullscreen());
                 }
             }
         });
