@@ -20,6 +20,7 @@
       <li><a href="Paging.aspx">分页</a></li>
       <li><a href="Widgets.aspx">图表, 标签页, XML 下拉框</a></li>
       <li><a href="Media.aspx">Flash / 视频 / Windows Media Player</a></li>
+      <li><a href="Audio.aspx">Windows Media Player: 音频</a></li>
       <li><a href="Pager">MVC Html.Pager</a></li>
       <li><a href="news/42.aspx">news/42.aspx</a> ("jump") and <a href="hello/world.aspx">hello/world.aspx</a> ("type")</li>
     </ul>

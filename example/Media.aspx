@@ -15,6 +15,7 @@
     <rx:FlashVideoPlayer ID="Video" runat="server" ClientID="videoPlayer" FLVAddress="/media/intro.flv" IMGAddress="/media/intro.jpg" Width="320px" Height="280px" />
     <h2>Flash</h2>
     <rx:Flash ID="Movie" runat="server" FlashAddress="/Flash/movie.swf" strParameter="flashvars.title = &quot;Hello&quot;;" Width="300px" Height="200px" />
+    <rx:Flash ID="Movie2" runat="server" FlashAddress="/Flash/movie.swf" strParameter="flashvars.title = &quot;World&quot;;" Width="300px" Height="200px" />
     <h2>FlashLiveAudioPlayer</h2>
     <rx:FlashLiveAudioPlayer ID="Radio" runat="server" ClientID="radioPlayer" ZBFLVAddress="/live/radio" Width="318px" Height="64px" />
     <h2>Html5Video</h2>

@@ -54,6 +54,7 @@
       <rx:SurveyCheckBox ID="Grape" runat="server" Question="喜欢的水果" Answer="葡萄" IsShowTotal="true" />
     </div>
     <asp:Button ID="Submit" runat="server" Text="提交" OnClick="Submit_Click" />
+    <asp:Button ID="Refresh" runat="server" Text="刷新" CausesValidation="false" />
     <p><a href="Survey.aspx?report=1">报表</a> | <a href="Default.aspx">首页</a></p>
   </form>
 </body>

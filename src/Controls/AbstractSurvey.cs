@@ -215,7 +215,7 @@ namespace Ralrotix.Web.Controls
         {
             base.OnPreRender(e);
             ISurveyPage surveypage = this.Page as ISurveyPage;
-            if (!string.IsNullOrEmpty(this.PostData) && !surveypage.IsReport && this.Page.IsValid && surveypage.IsUpdate)
+            if (!string.IsNullOrEmpty(this.PostData) && !surveypage.IsReport && surveypage.IsUpdate && this.Page.IsValid)
             {
                 StringBuilder builder = new StringBuilder();
                 //执行规则: 假如遇到带? 号的地址,则取?号前面, 新增url字段,条件中使用url字段.
@@ -243,9 +243,9 @@ namespace Ralrotix.Web.Controls
                 _Param[2].Value = surveypage.GUID;
                 _Param[3].Value = DateTime.UtcNow;
                 _Param[4].Value = this.GetType().Name;
-                if (this.Page.Request.Url.ToString().LastIndexOf("?") > 0)
+                if (this.Page.Request.Url.ToString().IndexOf("?") > 0)
                 {
-                    _Param[5].Value = this.Page.Request.Url.ToString().Substring(0, this.Page.Request.Url.ToString().LastIndexOf("?"));
+                    _Param[5].Value = this.Page.Request.Url.ToString().Substring(0, this.Page.Request.Url.ToString().IndexOf("?"));
                 }
                 else
                 {
@@ -311,7 +311,7 @@ namespace Ralrotix.Web.Controls
                         string str = "该项目共获得{0}票，\n占总票数{1}的{2}%";
                         str = string.Format(str, this.drc.Length, this.DBValue.Rows.Count, num2);
                         writer.AddAttribute(HtmlTextWriterAttribute.Alt, str);
-                        num2 -= 10;
+                        num2 = Math.Max(0, num2 - 10);
                     }
                     writer.AddStyleAttribute(HtmlTextWriterStyle.Width, num2 + "%");
                     writer.AddStyleAttribute(HtmlTextWriterStyle.Height, "10px");

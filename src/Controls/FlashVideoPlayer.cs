@@ -91,10 +91,10 @@ namespace Ralrotix.Web.Controls
                 this.ViewState["IMGAddress"] = value;
             }
         }
-        [Category("Appearance"), Browsable(true), Description("媒体是否自动开始"), DefaultValue("0")]
+        [Category("Appearance"), Browsable(true), Description("媒体是否自动开始"), DefaultValue(true)]
         public bool AutoStart
         {
-            // Defaults to true when never set, even though the attribute declares "0".
+            // Defaults to true when never set.
             get
             {
                 if (this.ViewState["AutoStart"] == null)

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Web;
 using System.ComponentModel;
 using System.Text;
@@ -395,8 +396,8 @@ namespace Ralrotix.Web.Controls
                     }
 
                     // This inline block has no ID and is added on every PreRender, so each Flash
-                    // control on a page declares its own global flashvars, params and attributes.
-                    // The last one declared is the one in force when the startup scripts run.
+                    // control on a page declares the global flashvars, params and attributes again.
+                    // Its own flashvars are kept as ClientID_flashvars for its startup script.
                     HtmlGenericControl gen2 = new HtmlGenericControl();
                     gen2.TagName = HtmlTextWriterTag.Script.ToString();
                     gen2.Attributes["language"] = "javascript";
@@ -413,6 +414,7 @@ namespace Ralrotix.Web.Controls
                     sb.Append("params.allownetworking = \"all\";" + Environment.NewLine);
                     sb.Append("params.wmode = \"window\";" + Environment.NewLine);
                     sb.Append("var attributes = {};" + Environment.NewLine);
+                    sb.Append("var " + this.ClientID + "_flashvars = flashvars;" + Environment.NewLine);
                     gen2.InnerHtml = sb.ToString();
                     Page.Header.Controls.Add(gen2);
                 }
@@ -460,12 +462,12 @@ namespace Ralrotix.Web.Controls
                 // kept, for example "300px". "9.0.0" is the minimum player version passed to
                 // swfobject.
                 strScript += ((this.Width.Value == 0) ? "100%" : this.Width.ToString()) + "\", \"";
-                strScript += ((this.Height.Value == 0) ? "100%" : this.Height.ToString()) + "\", \"9.0.0\", \"/Flash/expressInstall.swf\", flashvars, params, attributes);</script>";
+                strScript += ((this.Height.Value == 0) ? "100%" : this.Height.ToString()) + "\", \"9.0.0\", \"/Flash/expressInstall.swf\", " + this.ClientID + "_flashvars, params, attributes);</script>";
 
                 // Startup scripts run after the page body, so the div above and the head globals
-                // already exist. The type and key pair is fixed, so ClientScript registers this
-                // block only once per page, whatever the number of Flash controls.
-                Page.ClientScript.RegisterStartupScript(this.GetType(), "Alert", strScript);
+                // already exist. The key carries the ClientID, so each Flash control on a page
+                // registers its own block once.
+                Page.ClientScript.RegisterStartupScript(this.GetType(), "Alert" + this.ClientID, strScript);
             }
             #endregion
         }
@@ -552,7 +554,7 @@ namespace Ralrotix.Web.Controls
             {
                 writer.AddAttribute(HtmlTextWriterAttribute.Checked, "true");
             }
-            else if (this.Page.IsPostBack && !this.Page.IsValid)
+            else if (this.Page.IsPostBack && this.Page.Validators.Cast<IValidator>().Any(validator => !validator.IsValid))
             {
                 // Radio buttons in one group share ClientName, so the form posts only the chosen
                 // Answer.

@@ -205,14 +205,15 @@ namespace Ralrotix.Web.Controls
                             if (HttpContext.Current.Request.RawUrl.ToString().Contains(this.PagesName + "="))
                             {
                                 // Rewrites the existing page number in the current URL: $1 keeps
-                                // everything up to "name=", $3 everything after the digits. For
-                                // example "/list.aspx?type=3&pages=5&x=1" becomes "…pages=4&x=1".
+                                // everything up to "name=", $3 everything after its value, which
+                                // may be empty or not a number. For example
+                                // "/list.aspx?type=3&pages=5&x=1" becomes "…pages=4&x=1".
                                 // Without the name, the parameter is appended with "&" or starts a
                                 // new query with "?".
                                 writer.AddAttribute(HtmlTextWriterAttribute.Href, Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(),
-                                    "(.+" + this.PagesName + "=)(\\d+)(.*)", "$1") + (this.CurrentPageIndex - 3 + i).ToString() +
+                                    "(.+" + this.PagesName + "=)([^&]*)(.*)", "$1") + (this.CurrentPageIndex - 3 + i).ToString() +
                                 Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(),
-                                "(.+" + this.PagesName + "=)(\\d+)(.*)", "$3"));
+                                "(.+" + this.PagesName + "=)([^&]*)(.*)", "$3"));
                             }
                             else if (HttpContext.Current.Request.QueryString.Count != 0)
                                 writer.AddAttribute(HtmlTextWriterAttribute.Href, HttpContext.Current.Request.RawUrl.ToString() + "&" + this.PagesName + "=" + (this.CurrentPageIndex - 3 + i).ToString());
@@ -261,7 +262,7 @@ namespace Ralrotix.Web.Controls
                         {
                             if (HttpContext.Current.Request.RawUrl.ToString().Contains(this.PagesName + "="))
                             {
-                                writer.AddAttribute(HtmlTextWriterAttribute.Href, Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(), "(.+" + this.PagesName + "=)(\\d+)(.*)", "$1") + (this.CurrentPageIndex + i).ToString() + Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(), "(.+" + this.PagesName + "=)(\\d+)(.*)", "$3"));
+                                writer.AddAttribute(HtmlTextWriterAttribute.Href, Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(), "(.+" + this.PagesName + "=)([^&]*)(.*)", "$1") + (this.CurrentPageIndex + i).ToString() + Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(), "(.+" + this.PagesName + "=)([^&]*)(.*)", "$3"));
                             }
                             else if (HttpContext.Current.Request.QueryString.Count != 0)
                                 writer.AddAttribute(HtmlTextWriterAttribute.Href, HttpContext.Current.Request.RawUrl.ToString() + "&" + this.PagesName + "=" + (this.CurrentPageIndex + i).ToString());
@@ -314,9 +315,8 @@ namespace Ralrotix.Web.Controls
                     writer.Write("<input id=\"" + UniqueID + "_input\" type=\"text\" onkeypress=\"if(event.keyCode==13){location.href='");
                     if (HttpContext.Current.Request.RawUrl.ToString().Contains(this.PagesName + "="))
                     {
-                        // This pattern uses [^&]* rather than \d+, so a non-numeric page value
-                        // already in the URL is also replaced. The typed text is inserted between
-                        // the two halves.
+                        // As in the links above, [^&]* also replaces a page value that is empty or
+                        // not a number. The typed text is inserted between the two halves.
                         writer.Write(EncodeScriptString(Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(), "(.+" + this.PagesName + "=)([^&]*)(.*)", "$1")) + "'+this.value+'" + EncodeScriptString(Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(), "(.+" + this.PagesName + "=)([^&]*)(.*)", "$3")) + "'");
                     }
                     else if (HttpContext.Current.Request.QueryString.Count != 0)

@@ -16,6 +16,7 @@ namespace Ralrotix.Web.Controls
                 if (page.Header.FindControl(CacheId) == null)
                 {
                     HtmlMeta CacheControlMeta1 = new HtmlMeta();
+                    CacheControlMeta1.ID = CacheId;
                     CacheControlMeta1.HttpEquiv = "nocache";
                     CacheControlMeta1.Content = "no-cache";
                     page.Header.Controls.Add(CacheControlMeta1);

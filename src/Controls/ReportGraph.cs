@@ -54,10 +54,15 @@ namespace Ralrotix.Web.Controls
         private string _valuefiled = string.Empty;
 
         /// <summary>
-        /// Markup built in PerformDataBinding and written by RenderContents; it stays empty when
-        /// ValueFiled is empty or no data is bound, so only the outer table renders.
+        /// Markup built in PerformDataBinding and written by RenderContents, kept in ViewState for
+        /// postbacks that do not bind again; it stays empty when ValueFiled is empty or no data is
+        /// bound, so only the outer table renders.
         /// </summary>
-        private string Html = string.Empty;
+        private string Html
+        {
+            get { return (string)ViewState["Html"] ?? string.Empty; }
+            set { ViewState["Html"] = value; }
+        }
         #endregion
 
         #region 属性
@@ -132,7 +137,7 @@ namespace Ralrotix.Web.Controls
         public string ValueFiled
         {
             // Comma-separated property names. The first field decides whether a row is used and
-            // supplies the maximum and the total; every field is drawn as a bar.
+            // supplies the total; every field is drawn as a bar and counts for the maximum.
             get { return _valuefiled; }
             set { _valuefiled = value; }
         }
@@ -241,6 +246,7 @@ namespace Ralrotix.Web.Controls
                                 // by fields.Length is the row and the index modulo fields.Length
                                 // is the field.
                                 lstValue.Add(int.Parse(obj.ToString()));
+                                maxValue = Math.Max(maxValue, lstValue[lstValue.Count - 1]);
                             }
                         }
                     }
@@ -268,9 +274,9 @@ namespace Ralrotix.Web.Controls
                     sbHtml.Append("        <td style=\"text-align:right\"><span id=\"" + clientID + "\"></span>");
                     if (this.ShowAvg)
                     {
-                        // Integer division of the first field's total over the rows. Throws
-                        // DivideByZeroException when no row matched.
-                        sbHtml.Append("&nbsp;&nbsp;平均：" + (total / lstText.Count));
+                        // Integer division of the first field's total over the rows; 0 when no row
+                        // matched.
+                        sbHtml.Append("&nbsp;&nbsp;平均：" + (total / Math.Max(1, lstText.Count)));
                     }
                     if (this.ShowTotal)
                     {
@@ -310,8 +316,7 @@ namespace Ralrotix.Web.Controls
 
                         sbHtml.Append("<tr>\n");
                         // Equal percentage width for each row column. Example: 7 rows gives 14%.
-                        // Throws DivideByZeroException when no row matched.
-                        int width = 100 / lstText.Count;
+                        int width = 100 / Math.Max(1, lstText.Count);
                         int color = 0;
                         double h = 0;
                         for (i = 0; i < lstValue.Count; i++)
@@ -361,11 +366,9 @@ namespace Ralrotix.Web.Controls
                         sbHtml.Append("<tr>\n");
                         foreach (String t in lstText)
                         {
-                            // Inserts the label as the hour into the minimum date's string,
-                            // reparses it, converts it from server-local time and shows a short
-                            // time. This depends on the culture's date format containing
-                            // "0:00:00".
-                            sbHtml.Append("    <td style=\"text-align:center; width:" + width.ToString() + "%;\" valign=\"top\">" + DateTime.Parse(DateTime.MinValue.ToString().Replace("0:00:00", t + ":00")).ToLocalTime().ToShortTimeString() + "</td>\n");
+                            // Reads the label as the hour of a time and shows it as the culture's
+                            // short time, e.g. "9" as "9:00".
+                            sbHtml.Append("    <td style=\"text-align:center; width:" + width.ToString() + "%;\" valign=\"top\">" + DateTime.Parse(t + ":00", System.Globalization.CultureInfo.InvariantCulture).ToShortTimeString() + "</td>\n");
                         }
                         sbHtml.Append("</tr>\n");
                         sbHtml.Append("        </table>\n");
@@ -450,8 +453,8 @@ namespace Ralrotix.Web.Controls
         protected override void RenderContents(HtmlTextWriter writer)
         {
             base.RenderContents(writer);
-            // Writes the markup cached during binding. On a postback where no binding happens, the
-            // field is empty again.
+            // Writes the markup built during binding, or on a postback without binding the markup
+            // kept in ViewState.
             writer.Write(Html);
         }
     }

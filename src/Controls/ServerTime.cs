@@ -57,9 +57,9 @@ namespace Ralrotix.Web.Controls
                 ret.Append("var clocktext;" + Environment.NewLine);
                 ret.Append("var sec,hr,min;" + Environment.NewLine);
 
-                // The server's local time is baked into the page; dashes become slashes so
-                // Date.parse can read the string, e.g. "2/3/2024 10:00:00".
-                ret.Append("var NowTime = \"" + DateTime.UtcNow.ToLocalTime().ToString().Replace("-", "/") + "\";" + Environment.NewLine);
+                // The server's local time is baked into the page in one format whatever the
+                // culture, with slashes so Date.parse can read it, e.g. "2024/02/03 10:00:00".
+                ret.Append("var NowTime = \"" + DateTime.UtcNow.ToLocalTime().ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture).Replace("-", "/") + "\";" + Environment.NewLine);
                 ret.Append("var ClientTime = new Date();" + Environment.NewLine);
                 // Offset in whole seconds between server and browser clocks, applied on every tick
                 // below.
@@ -122,8 +122,9 @@ namespace Ralrotix.Web.Controls
         {
             base.RenderContents(writer);
             // The startup call is keyed by ClientID, so each clock starts once even if rendered
-            // more than once.
-            this.Page.ClientScript.RegisterStartupScript(this.GetType(), "ServerTime" + this.ClientID, "<script type=\"text/javascript\" language=\"javascript\">ST" + this.ClientID + "();</script>");
+            // more than once. Without a server head there is no clock function to call.
+            if (Page.Header != null)
+                this.Page.ClientScript.RegisterStartupScript(this.GetType(), "ServerTime" + this.ClientID, "<script type=\"text/javascript\" language=\"javascript\">ST" + this.ClientID + "();</script>");
         }
 
         #endregion

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Data;
@@ -70,7 +71,7 @@ namespace Ralrotix.Web.Controls
             {
                 // After a failed validation postback, the box is re-checked from the posted form
                 // value so the user's choice survives the round trip.
-                if (Page.IsPostBack && !Page.IsValid)
+                if (Page.IsPostBack && Page.Validators.Cast<IValidator>().Any(validator => !validator.IsValid))
                 {
                     string keyvalue = Page.Request.Form[ClientName];
 

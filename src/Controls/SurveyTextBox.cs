@@ -93,7 +93,8 @@ namespace Ralrotix.Web.Controls
         {
             base.OnLoad(e);
             //如果已输入数据,则直接填充数据给前台界面
-            if(this.DBValue.Rows.Count>0)
+            // On a postback LoadPostData has already set the posted text, which stays.
+            if(!this.Page.IsPostBack && this.DBValue.Rows.Count>0)
             {
                 this.Answer = this.DBValue.Rows[0][0].ToString();
             }
@@ -107,7 +108,7 @@ namespace Ralrotix.Web.Controls
         /// <returns></returns>
         public override bool LoadPostData(string postDataKey, NameValueCollection postCollection)
         {
-            this.Answer = postCollection[postDataKey];
+            this.Answer = postCollection[this.ClientName];
             return base.LoadPostData(postDataKey, postCollection);
         }
 

@@ -11,7 +11,7 @@ namespace Ralrotix.Web.Controls
     /// <summary>
     /// Windows Media Player控件
     /// </summary>
-    [DefaultProperty("WindowsMediaPlayer"), ToolboxData("<{0}:WindowsMediaPlayer \r\n    AutoStart='0' runat='server'></{0}:WindowsMediaPlayer>")]
+    [DefaultProperty("WindowsMediaPlayer"), ToolboxData("<{0}:WindowsMediaPlayer \r\n    AutoStart='False' runat='server'></{0}:WindowsMediaPlayer>")]
     public class WindowsMediaPlayer : WebControl, INamingContainer
     {
         /// <summary>
@@ -77,7 +77,7 @@ namespace Ralrotix.Web.Controls
         /// <summary>
         /// 是否为音频
         /// </summary>
-        [Description("是否为音频"), Category("Appearance"), Browsable(true), DefaultValue("0")]
+        [Description("是否为音频"), Category("Appearance"), Browsable(true), DefaultValue(false)]
         public Boolean isAudio
         {
             get
@@ -95,7 +95,7 @@ namespace Ralrotix.Web.Controls
         /// <summary>
         /// 媒体是否自动开始
         /// </summary>
-        [Description("媒体是否自动开始"), Category("Appearance"), Browsable(true), DefaultValue("0")]
+        [Description("媒体是否自动开始"), Category("Appearance"), Browsable(true), DefaultValue(true)]
         public Boolean AutoStart
         {
             get
@@ -119,8 +119,8 @@ namespace Ralrotix.Web.Controls
         {
             get
             {
-                // The value is sent to the client as the player's "duration" parameter. It is kept
-                // as a string so it can go in as written.
+                // The value is sent to the client as the player's "currentPosition" parameter, the
+                // second to start at. It is kept as a string so it can go in as written.
                 if (ViewState["StartTime"] == null)
                     return "0";
                 return (String)ViewState["StartTime"];
@@ -192,7 +192,7 @@ namespace Ralrotix.Web.Controls
                     // Autostart comes from the client-side isPlay at build time, not straight from
                     // the AutoStart property.
                     strScript.Append("    strMMSPlayer += \"<param name=\\\"autostart\\\" value=\\\"\"+(isPlay ? \"1\" : \"0\")+\"\\\">\";" + Environment.NewLine);
-                    strScript.AppendFormat("    strMMSPlayer += \"<param name=\\\"duration\\\" value=\\\"{0}\\\">\";" + Environment.NewLine, HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlAttributeEncode(StartTime)));
+                    strScript.AppendFormat("    strMMSPlayer += \"<param name=\\\"currentPosition\\\" value=\\\"{0}\\\">\";" + Environment.NewLine, HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlAttributeEncode(StartTime)));
                     strScript.Append("    strMMSPlayer += \"<param name=\\\"invokeURLs\\\" value=\\\"0\\\">\";" + Environment.NewLine);
                     // uiMode None hides the player's own controls, because the control bar drawn
                     // below takes their place.
@@ -203,7 +203,7 @@ namespace Ralrotix.Web.Controls
                     strScript.Append("    else {" + Environment.NewLine);
                     strScript.AppendFormat("    strMMSPlayer = \"<embed id=\\\"{0}\\\" name=\\\"{0}\\\" width=\\\"\" + width + \"px\\\" height=\\\"\" + height + \"px\\\" type=\\\"application/x-ms-wmp\\\" \";" + Environment.NewLine, HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlAttributeEncode(ClientID)));
                     strScript.Append("    strMMSPlayer += \"autostart=\\\"\"+(isPlay ? \"1\" : \"0\")+\"\\\" \";" + Environment.NewLine);
-                    strScript.AppendFormat("    strMMSPlayer += \"duration=\\\"{0}\\\" \";" + Environment.NewLine, HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlAttributeEncode(StartTime)));
+                    strScript.AppendFormat("    strMMSPlayer += \"currentPosition=\\\"{0}\\\" \";" + Environment.NewLine, HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlAttributeEncode(StartTime)));
                     strScript.Append("    strMMSPlayer += \"invokeURLs=\\\"0\\\" \";" + Environment.NewLine);
                     strScript.Append("    strMMSPlayer += \"uiMode=\\\"None\\\" \";" + Environment.NewLine);
                     strScript.Append("    strMMSPlayer += \"stretchToFit=\\\"1\\\">\";" + Environment.NewLine);
@@ -351,7 +351,7 @@ namespace Ralrotix.Web.Controls
                     strScript.Append("        if (ooMediaPlayer.currentMedia.Duration != 0 && isDragPosition == false) {" + Environment.NewLine);
                     // The knob moves from 0 to Width-230 px. For Width 400 the track is 179px, the
                     // knob 9px, so 170px of travel. Half-way through the media puts it at 85px.
-                    strScript.AppendFormat("            var j = (ooMediaPlayer.controls.currentPosition / ooMediaPlayer.currentMedia.Duration * {0});" + Environment.NewLine, Width.Value - 230);
+                    strScript.AppendFormat("            var j = (ooMediaPlayer.controls.currentPosition / ooMediaPlayer.currentMedia.Duration * {0});" + Environment.NewLine, Math.Max(230, Width.Value) - 230);
                     strScript.Append("            btnWMPprogressBox.style.left = j + \"px\";" + Environment.NewLine);
                     strScript.Append("        }" + Environment.NewLine);                
                     // Live streams show a fixed label instead of position/duration.
@@ -376,7 +376,7 @@ namespace Ralrotix.Web.Controls
                     strScript.Append("        var i = btnWMPprogressBox.style.left.substring(0, (btnWMPprogressBox.style.left.length - 2));" + Environment.NewLine);
                     // This turns the pixel offset back into a fraction of the track. For Width
                     // 400, left 85 gives 85/170 = 0.5.
-                    strScript.AppendFormat("        SetPosition(i / {0});" + Environment.NewLine, Width.Value - 230);
+                    strScript.AppendFormat("        SetPosition(i / {0});" + Environment.NewLine, Math.Max(230, Width.Value) - 230);
                     strScript.Append("        isDragPosition = false;" + Environment.NewLine);
                     strScript.Append("    }" + Environment.NewLine);
                     strScript.Append("}" + Environment.NewLine);
@@ -391,7 +391,7 @@ namespace Ralrotix.Web.Controls
                     strScript.Append("        var i = (myEvent.x ? myEvent.x : myEvent.pageX) + positionLeftDistance;" + Environment.NewLine);
                     // This limits the knob to 0 through Width-230 px, the same travel used when
                     // the position is shown and read back.
-                    strScript.Append("        if (i > -1 && i < " + (Width.Value - 229).ToString() + ") {" + Environment.NewLine);
+                    strScript.Append("        if (i > -1 && i < " + (Math.Max(230, Width.Value) - 229).ToString() + ") {" + Environment.NewLine);
                     strScript.Append("            btnWMPprogressBox.style.left = i + 'px';" + Environment.NewLine);
                     strScript.Append("        }" + Environment.NewLine);
                     strScript.Append("    }" + Environment.NewLine);
@@ -432,7 +432,7 @@ namespace Ralrotix.Web.Controls
                     strCSS.Append("\r\n                        }\r\n                        #WMP_playBtn {\r\n                            position:absolute;\r\n                    \t    left:3px;\r\n                    \t    bottom:0px;\r\n                        }\r\n                        #WMP_stopBtn {\r\n                    \t    position:absolute;\r\n                    \t    left:30px;\r\n                    \t    bottom:5px;\r\n                        }\r\n                        #WMP_progressZone {\r\n                    ");
                     // The progress track fills what the fixed-width parts leave. For Width 400 it
                     // is 179px wide, starting at 49px, after the play and stop buttons.
-                    strCSS.AppendFormat("\twidth:{0}px;", (Width.Value - 221));
+                    strCSS.AppendFormat("\twidth:{0}px;", (Math.Max(230, Width.Value) - 221));
                     strCSS.Append("\r\n                    \t    height:10px;\r\n                    \t    position:absolute;\r\n                    \t    left:49px;\r\n                    \t    bottom:9px;\r\n                    ");
                     strCSS.Append("\tbackground:url(" + this.Page.ClientScript.GetWebResourceUrl(this.GetType(), "Ralrotix.Web.Controls.Player.WindowsMediaPlayer.images.vzone_bg.gif") + ") no-repeat left top;");
                     strCSS.Append("\r\n                        }\r\n                        #WMP_progressBox {\r\n                    \t    overflow:hidden;\r\n                    \t    position:absolute;\r\n                    \t    left:3px;\r\n                    \t    top:0px;\r\n                    \t    width:9px;\r\n                    \t    height:10px;\r\n                    ");
@@ -443,13 +443,13 @@ namespace Ralrotix.Web.Controls
                     // The status box, mute button, volume area and full-screen button are placed
                     // from the right edge of Width. For Width 400 they sit at 233, 329, 344 and
                     // 382 px.
-                    strCSS.AppendFormat("\tleft:{0}px;", (Width.Value - 167));
+                    strCSS.AppendFormat("\tleft:{0}px;", (Math.Max(230, Width.Value) - 167));
                     strCSS.Append("\tbottom:7px;");
                     strCSS.Append("\tbackground:url(" + this.Page.ClientScript.GetWebResourceUrl(this.GetType(), "Ralrotix.Web.Controls.Player.WindowsMediaPlayer.images.time_bg.gif") + ") no-repeat left top;");
                     strCSS.Append("\r\n                    \t    color:#fff;\r\n                    \t    font-size:10px;\r\n                    \t    text-align:center;\r\n                        }\r\n                        #WMP_muteBtn {\r\n                    \t    position:absolute;\r\n                    ");
-                    strCSS.AppendFormat("\tleft:{0}px;", (Width.Value - 71));
+                    strCSS.AppendFormat("\tleft:{0}px;", (Math.Max(230, Width.Value) - 71));
                     strCSS.Append("\r\n                    \t    bottom:10px;\r\n                        }\r\n                        #WMP_voiceZone {\r\n                    \t    width:33px;\r\n                    \t    height:6px;\r\n                    \t    position:absolute;\r\n                    ");
-                    strCSS.AppendFormat("\tleft:{0}px;", (Width.Value - 56));
+                    strCSS.AppendFormat("\tleft:{0}px;", (Math.Max(230, Width.Value) - 56));
                     strCSS.Append("\tbottom:12px;");
                     strCSS.Append("\tbackground:url(" + this.Page.ClientScript.GetWebResourceUrl(this.GetType(), "Ralrotix.Web.Controls.Player.WindowsMediaPlayer.images.voice_bg.gif") + ") no-repeat left top;");
                     strCSS.Append("\r\n                        }\r\n                        #WMP_voiceColor {\r\n                    \t    overflow:hidden;\r\n                    \t    position:absolute;\r\n                    \t    left:0px;\r\n                    \t    top:2px;\r\n                    \t    width:1px;\r\n                    \t    height:3px;\r\n                    ");
@@ -461,11 +461,12 @@ namespace Ralrotix.Web.Controls
                     strCSS.Append("}");
                     strCSS.Append("#WMP_fullScreenBtn {");
                     strCSS.Append("\tposition:absolute;");
-                    strCSS.AppendFormat("\tleft:{0}px;", (Width.Value - 18));
+                    strCSS.AppendFormat("\tleft:{0}px;", (Math.Max(230, Width.Value) - 18));
                     strCSS.Append("\tbottom:7px;");
                     strCSS.Append("}");
 
                     HtmlGenericControl hlCss = new HtmlGenericControl();
+                    hlCss.ID = strCSsName;
                     hlCss.TagName = HtmlTextWriterTag.Style.ToString();
                     hlCss.Attributes["type"] = "text/css";
                     // InnerText HTML-encodes the text it is given, and the CSS built here contains

@@ -166,6 +166,7 @@ namespace Ralrotix.Web.Controls
 
         protected override void OnPreRender(EventArgs e)
         {
+            base.OnPreRender(e);
             if (this.Enabled)
             {
                 // The selects are named UniqueID$ctlN, not UniqueID. Without this registration

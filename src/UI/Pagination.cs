@@ -75,13 +75,13 @@ namespace Ralrotix.Web.UI
             foreach (string key in values.Keys)
             {
                 // The page parameter is dropped here so it is not repeated in the link. The match
-                // is case-sensitive.
-                if (!key.Equals(PagesName))
+                // is case-sensitive. A parameter without "=" has a null key and is kept as its value.
+                if (!PagesName.Equals(key))
                 {
                     // Every value of a repeated key is kept as its own pair.
                     foreach (string value in values.GetValues(key))
                     {
-                        sb.AppendFormat("&{0}={1}", HttpUtility.UrlEncode(key), HttpUtility.UrlEncode(value));
+                        sb.AppendFormat(key == null ? "&{1}" : "&{0}={1}", HttpUtility.UrlEncode(key), HttpUtility.UrlEncode(value));
 
                     }
                 }

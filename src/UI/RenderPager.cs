@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Web;
 using System.Web.Mvc;
 
 namespace Ralrotix.Web.UI
@@ -123,7 +124,7 @@ namespace Ralrotix.Web.UI
 
         private string GeneratePageLink(string linkText, int PageNumber)
         {
-            string link = string.Format(" <a href=\"{0}\">{1}</a> ",pagelink.Replace("[%page%]", PageNumber.ToString()), linkText);
+            string link = string.Format(" <a href=\"{0}\">{1}</a> ",HttpUtility.HtmlAttributeEncode(pagelink.Replace("[%page%]", PageNumber.ToString())), linkText);
             return link;
         }
     }

@@ -1,7 +1,8 @@
 // Stand-in for the Windows Media Player browser plug-in, which no browser has today; it is not that plug-in.
 // It covers what Ralrotix.Web's WindowsMediaPlayer control and its WindowsMediaPlayer.js use of an
 // <embed type="application/x-ms-wmp">: URL, playState, status, controls (play, pause, stop, currentPosition,
-// currentPositionString), currentMedia (duration, Duration, durationString), settings.volume and fullScreen.
+// currentPositionString), currentMedia (duration, Duration, durationString), settings.volume, fullScreen and its
+// currentPosition attribute (the second to start at).
 // On first use an HTML5 video takes the embed's place and every value comes from it. example/run serves it
 // at /js/wmp.js; load it before the control's script runs.
 (function () {
@@ -59,6 +60,8 @@
                 get: function () { return video.src; },
                 set: function (value) {
                     video.src = value;
+                    // The embed's currentPosition attribute: the second to start at.
+                    video.currentTime = parseFloat(embed.getAttribute("currentposition")) || 0;
                     if (autoStart) {
                         play();
                     }

@@ -1,4 +1,6 @@
 using System.Text.RegularExpressions;
+using System.Web.UI;
+using Ralrotix.Web.Controls;
 using Xunit;
 
 namespace Ralrotix.Web.Tests
@@ -28,9 +30,12 @@ namespace Ralrotix.Web.Tests
             Assert.Contains("<object id=\"radioPlayer\"  classid=\"clsid:D27CDB6E-AE6D-11cf-96B8-444553540000\" width=\"318px\" height=\"64px\">\n\t<param name=\"movie\" value=\"/Flash/yp_rtmpt.swf\" />", page);
             Assert.Equal(2, Regex.Matches(page, "<param name=\"flashvars\" value=\"zb=/live/radio\" />").Count);
 
-            Assert.Contains("<div id=\"Movie\">", page);
-            Assert.Contains("swfobject.embedSWF(\"/Flash/movie.swf\", \"Movie\", \"300px\", \"200px\", \"9.0.0\", \"/Flash/expressInstall.swf\", flashvars, params, attributes);", page);
-            Assert.Contains("var flashvars = {};\nflashvars.title = \"Hello\";\nvar params = {};", page);
+            foreach (string[] movie in new[] { new[] { "Movie", "Hello" }, new[] { "Movie2", "World" } })
+            {
+                Assert.Contains("<div id=\"" + movie[0] + "\">", page);
+                Assert.Contains("swfobject.embedSWF(\"/Flash/movie.swf\", \"" + movie[0] + "\", \"300px\", \"200px\", \"9.0.0\", \"/Flash/expressInstall.swf\", " + movie[0] + "_flashvars, params, attributes);", page);
+                Assert.Matches("var flashvars = \\{};\nflashvars.title = \"" + movie[1] + "\";\nvar params = \\{};\n(.*\n){4}var " + movie[0] + "_flashvars = flashvars;", page);
+            }
 
             Assert.Contains("<div id=\"clip1\">视频播放</div>\n<script type=\"text/javascript\">\njwplayer(\"clip1\").setup({\n    flashplayer: \"/Flash/jwplayer.swf\",\n    file: \"/media/tone.wav\",\n"
                 + "    controlbar: \"bottom\",\n    image: \"/media/clip1.jpg\",\n    width: \"320px\",\n    height: \"180px\",\n    events: {\n        onTime: function (event) {\nshowTime(event);\n", page);
@@ -52,7 +57,7 @@ namespace Ralrotix.Web.Tests
             Assert.Contains("strMMSPlayer = \"<embed id=\\\"mediaPlayer\\\" name=\\\"mediaPlayer\\\" width=", head);
             Assert.Contains("SetPosition(i / 170);", head);
             Assert.Contains("if (i > -1 && i < 171) {", head);
-            Assert.Single(Regex.Matches(head, "<Style type=\"text/css\">"));
+            Assert.Single(Regex.Matches(head, "<Style id=\"WindowsMediaPlayerCss\" type=\"text/css\">"));
             foreach (string rule in new[] { "#WMP_controlBar \\{[^}]*width:400px;", "#WMP_progressZone \\{[^}]*width:179px;", "#WMP_statusShow \\{[^}]*left:233px;",
                 "#WMP_muteBtn \\{[^}]*left:329px;", "#WMP_voiceZone \\{[^}]*left:344px;", "#WMP_fullScreenBtn \\{[^}]*left:382px;", "#Image_Box \\{\tdisplay:none;" })
             {
@@ -64,6 +69,18 @@ namespace Ralrotix.Web.Tests
             {
                 Assert.Contains("id=\"" + id + "\"", page);
             }
+
+            // Without a Width the bar has its 230px minimum: the track is only the knob, and nothing sits left of 0.
+            head = Head(new Browser().Get("/Audio.aspx"));
+            Assert.Contains("SetPosition(i / 0);", head);
+            Assert.Contains("if (i > -1 && i < 1) {", head);
+            foreach (string rule in new[] { "#WMP_controlBar \\{[^}]*width:230px;", "#WMP_progressZone \\{[^}]*width:9px;", "#WMP_statusShow \\{[^}]*left:63px;",
+                "#WMP_muteBtn \\{[^}]*left:159px;", "#WMP_voiceZone \\{[^}]*left:174px;", "#WMP_fullScreenBtn \\{[^}]*left:212px;" })
+            {
+                Assert.Matches(rule, head);
+            }
+            string toolbox = ((ToolboxDataAttribute)System.Attribute.GetCustomAttribute(typeof(WindowsMediaPlayer), typeof(ToolboxDataAttribute))).Data;
+            Assert.True(bool.TryParse(Regex.Match(toolbox, "AutoStart='([^']*)'").Groups[1].Value, out bool _), toolbox);
         }
     }
 }

@@ -14,6 +14,7 @@ namespace Ralrotix.Web.Tests
         {
             string page = new Browser().Get("/Default.aspx");
             Assert.Single(Regex.Matches(page, "<Script id=\"ServerTimeJS\" language=\"javascript\" type=\"text/javascript\">var clocktext;\nvar sec,hr,min;\nvar NowTime = \"\\d{4}/\\d+/\\d+ \\d+:\\d\\d:\\d\\d\";"));
+            Assert.Matches("var NowTime = \"\\d{4}/\\d\\d/\\d\\d \\d\\d:\\d\\d:\\d\\d\";", new Browser("de-DE").Get("/Default.aspx"));
             Assert.Single(Regex.Matches(page, "var diffSecond"));
             foreach (string clock in new[] { "Clock1", "Clock2" })
             {
@@ -27,7 +28,7 @@ namespace Ralrotix.Web.Tests
         [Fact]
         public void RemoveHtmlCache_AddsTheNoCacheMetaTagsToTheHead()
         {
-            Assert.Contains("</title><meta http-equiv=\"nocache\" content=\"no-cache\"/><meta http-equiv=\"Pragma\" content=\"no-cache\"/>"
+            Assert.Contains("</title><meta id=\"RemoveCache\" http-equiv=\"nocache\" content=\"no-cache\"/><meta http-equiv=\"Pragma\" content=\"no-cache\"/>"
                 + "<meta http-equiv=\"Cache-Control\" content=\"no-cache\"/><meta http-equiv=\"Expires\" content=\"0\"/>", new Browser().Get("/Default.aspx"));
         }
     }

@@ -33,6 +33,7 @@ namespace Ralrotix.Web.Tests
 
             Assert.Contains("<a href=\"/Paging.aspx?type=3&amp;pages=2\" class=\"pagenumber\">2</a>", Pager(new Browser().Get("/Paging.aspx?type=3"), "GetPager"));
             Assert.Contains("<a href=\"?pages=2\" class=\"pagenumber\">2</a>", Pager(new Browser().Get("/Paging.aspx"), "GetPager"));
+            Assert.Contains("<b class=\"current\">1</b><a href=\"/Paging.aspx?pages=2&amp;x=1\" class=\"pagenumber\">2</a>", Pager(new Browser().Get("/Paging.aspx?pages=&x=1"), "GetPager"));
         }
 
         [Theory]
@@ -63,6 +64,7 @@ namespace Ralrotix.Web.Tests
             string links = Regex.Match(new Browser().Get("/Paging.aspx?type=3&type=4&pages=2"), "<p id=\"links\">(.*?)</p>").Groups[1].Value;
             Assert.Equal("共31条每页15条共3页当前为第2页<a href=\"/Paging.aspx?type=3&amp;type=4&amp;pages=1\">1</a>"
                 + "<a href=\"/Paging.aspx?type=3&amp;type=4&amp;pages=2\">2</a><a href=\"/Paging.aspx?type=3&amp;type=4&amp;pages=3\">3</a>", links);
+            Assert.Contains("<a href=\"/Paging.aspx?type=3&amp;flag&amp;pages=3\">3</a>", new Browser().Get("/Paging.aspx?type=3&flag&pages=2"));
         }
 
         [Fact]
@@ -70,11 +72,11 @@ namespace Ralrotix.Web.Tests
         {
             string page = new Browser().Get("/Pager?pageIndex=5&x=1");
             Assert.Contains("第5页, 每页10条, 共95条: <span id=\"items\">41 42 43 44 45 46 47 48 49 50</span>", page);
-            Assert.Contains("<ul id=\"pager\"><li class=\"text\"> <a href=\"/Pager?pageIndex=4&x=1\"><前一页</a> </li>"
-                + "<li> <a href=\"/Pager?pageIndex=1&x=1\">1</a> </li>...<li> <a href=\"/Pager?pageIndex=3&x=1\">3</a> </li>", page);
+            Assert.Contains("<ul id=\"pager\"><li class=\"text\"> <a href=\"/Pager?pageIndex=4&amp;x=1\"><前一页</a> </li>"
+                + "<li> <a href=\"/Pager?pageIndex=1&amp;x=1\">1</a> </li>...<li> <a href=\"/Pager?pageIndex=3&amp;x=1\">3</a> </li>", page);
             Assert.Contains("<li class=\"page\"><a href=\"javascript:void(0);\">5</a></li>", page);
-            Assert.Contains("<li> <a href=\"/Pager?pageIndex=7&x=1\">7</a> </li>...<li> <a href=\"/Pager?pageIndex=10&x=1\">10</a> </li>"
-                + "<li class=\"text\"> <a href=\"/Pager?pageIndex=6&x=1\">后一页></a> </li></ul>", page);
+            Assert.Contains("<li> <a href=\"/Pager?pageIndex=7&amp;x=1\">7</a> </li>...<li> <a href=\"/Pager?pageIndex=10&amp;x=1\">10</a> </li>"
+                + "<li class=\"text\"> <a href=\"/Pager?pageIndex=6&amp;x=1\">后一页></a> </li></ul>", page);
         }
 
         private class Request : HttpRequestBase
@@ -135,9 +137,9 @@ namespace Ralrotix.Web.Tests
 
         [Theory]
         [InlineData("/list", "/list?pageIndex=2")]
-        [InlineData("/list?q=1", "/list?q=1&pageIndex=2")]
-        [InlineData("/list?PageIndex=7&q=1", "/list?pageIndex=2&q=1")]
-        [InlineData("/list?pageIndex=&q=1", "/list?pageIndex=2&q=1")]
+        [InlineData("/list?q=1", "/list?q=1&amp;pageIndex=2")]
+        [InlineData("/list?PageIndex=7&q=1", "/list?pageIndex=2&amp;q=1")]
+        [InlineData("/list?pageIndex=&q=1", "/list?pageIndex=2&amp;q=1")]
         public void RenderPager_SetsPageIndexInTheRequestUrl(string url, string link)
         {
             Assert.Contains("<a href=\"" + link + "\">2</a>", new RenderPager(View(url), 1, 10, 30, 5).RenderHtml());

@@ -34,6 +34,8 @@ namespace Ralrotix.Web.Tests
             ProcessStartInfo start = new ProcessStartInfo("bash", Path.Combine(Top, "example", "run")) { UseShellExecute = false };
             start.EnvironmentVariables["PORT"] = "8091";
             start.EnvironmentVariables["FCGI_PORT"] = "9091";
+            // A server on China's time, not on UTC.
+            start.EnvironmentVariables["TZ"] = "Asia/Shanghai";
             run = Process.Start(start);
             for (DateTime end = DateTime.Now.AddMinutes(5); ; Thread.Sleep(1000))
             {
@@ -61,11 +63,18 @@ namespace Ralrotix.Web.Tests
     }
 
     /// <summary>
-    /// One visitor of the example site: keeps its cookies, and posts a page's form back the way a browser does.
+    /// One visitor of the example site: keeps its cookies, sends its browser's language if given, and posts a
+    /// page's form back the way a browser does.
     /// </summary>
     public class Browser
     {
         private readonly CookieContainer cookies = new CookieContainer();
+        private readonly string language;
+
+        public Browser(string language = null)
+        {
+            this.language = language;
+        }
 
         public string Get(string path)
         {
@@ -105,6 +114,10 @@ namespace Ralrotix.Web.Tests
             request.CookieContainer = cookies;
             request.UserAgent = "Mozilla/5.0 (X11; Linux x86_64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/120.0 Safari/537.36";
             request.Timeout = 300000;
+            if (language != null)
+            {
+                request.Headers[HttpRequestHeader.AcceptLanguage] = language;
+            }
             if (body != null)
             {
                 using (Stream stream = request.GetRequestStream())

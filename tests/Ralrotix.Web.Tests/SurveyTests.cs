@@ -47,6 +47,7 @@ namespace Ralrotix.Web.Tests
             Assert.True(IsChecked(page, "Grape", "葡萄"));
             Assert.False(IsChecked(page, "Pear", "梨"));
             Assert.Contains("name=\"OtherColor\" type=\"text\" value=\"紫色\"", page);
+            Assert.Contains("name=\"OtherColor\" type=\"text\" value=\"橙色\"", Vote(respondent, "color", "蓝", "OtherColor", "橙色"));
 
             string other = new Browser().Get("/Survey.aspx");
             Assert.False(IsChecked(other, "color", "蓝"));
@@ -69,7 +70,7 @@ namespace Ralrotix.Web.Tests
             Assert.Equal(Report(before, "梨")[0] + 1, pear[0]);
             Assert.Equal(red[0] + blue[0], red[1]);
             Assert.Equal(red[0] * 100 / red[1], red[2]);
-            Assert.Equal(red[2] - 10, red[3]);
+            Assert.Equal(System.Math.Max(0, red[2] - 10), red[3]);
             Assert.Contains("WebResource.axd", Regex.Match(after, "<img src=\"([^\"]*)\" alt=\"该项目").Groups[1].Value);
             Assert.DoesNotContain("name=\"OtherColor\"", after);
 
@@ -93,6 +94,11 @@ namespace Ralrotix.Web.Tests
             string accepted = Vote(respondent, "OtherColor", "绿", "Apple", "苹果");
             Assert.Contains("style=\"visibility:hidden;color:Red;\">请选一种颜色或写下别的颜色</span>", accepted);
             Assert.True(IsChecked(respondent.Get("/Survey.aspx"), "Apple", "苹果"));
+
+            Browser refreshing = new Browser();
+            string refreshed = refreshing.Post("/Survey.aspx", refreshing.Get("/Survey.aspx"), "Pear", "梨", "Refresh", "刷新");
+            Assert.Contains("<input type=\"checkbox\" name=\"Pear\" value=\"梨\" />", refreshed);
+            Assert.False(IsChecked(refreshing.Get("/Survey.aspx"), "Pear", "梨"));
         }
     }
 }

@@ -20,14 +20,20 @@ namespace Ralrotix.Web.Tests
         [Fact]
         public void ReportGraph_Horizontal_DrawsAColumnOfBarsPerRowUnderTheHourLabels()
         {
-            string graph = Graph(new Browser().Get("/Widgets.aspx"), "HourGraph");
+            Browser browser = new Browser();
+            string page = browser.Get("/Widgets.aspx");
+            string graph = Graph(page, "HourGraph");
             Assert.Contains("<span id=\"HourGraph_computer\"></span>&nbsp;&nbsp;平均：90&nbsp;&nbsp;合计: 180</td>", graph);
-            Assert.Equal(new[] { "120", "90", "60", "30" }, Matches(graph, "<td style=\"vertical-align:top; text-align:right;\">(\\d+)</td>"));
-            Assert.Equal(new[] { "#5EC707 285.71 120", "#3366CC 71.43 30", "#5EC707 142.86 60", "#3366CC 107.14 45" },
+            // The orders (150) are the tallest bar: the scale covers every field.
+            Assert.Equal(new[] { "150", "113", "76", "39" }, Matches(graph, "<td style=\"vertical-align:top; text-align:right;\">(\\d+)</td>"));
+            Assert.Equal(new[] { "#5EC707 229.30 120", "#3366CC 57.32 30", "#5EC707 114.65 60", "#3366CC 286.62 150" },
                 Matches(graph, "<div style=\"background-color:(#\\w+); height:([\\d.]+)px; width:5px;cursor:pointer;\" title=\"(\\d+)\" onclick=\"ReportGraphComputer\\(this,'HourGraph_computer'\\)\">"));
             Assert.Equal(2, Regex.Matches(graph, "<td style=\"text-align:center; width:50%; vertical-align:bottom\">").Count);
             Assert.Equal(new[] { "9:00", "10:00" }, Matches(graph, "valign=\"top\">(\\d+:\\d+)</td>"));
+            Assert.Equal(new[] { "9:00 AM", "10:00 AM" }, Matches(Graph(new Browser("en-US").Get("/Widgets.aspx"), "HourGraph"), "valign=\"top\">([^<]+)</td>"));
             Assert.Contains("<strong>访问与订单</strong>", graph);
+            Assert.Contains("<span id=\"EmptyGraph_computer\"></span>&nbsp;&nbsp;平均：0&nbsp;&nbsp;合计: 0</td>", Graph(page, "EmptyGraph"));
+            Assert.Equal(graph, Graph(browser.Post("/Widgets.aspx", page, "Choose", "选择"), "HourGraph"));
         }
 
         [Fact]
@@ -37,7 +43,7 @@ namespace Ralrotix.Web.Tests
             string graph = Graph(page, "PageGraph");
             Assert.Contains("<span id=\"PageGraph_computer\"></span>&nbsp;&nbsp;平均：90</td>", graph);
             Assert.DoesNotContain("合计", graph);
-            Assert.Equal(new[] { "首页 #5EC707 285.71 120 66.67", "首页 #3366CC 71.43 30 16.67", "列表 #5EC707 142.86 60 33.33", "列表 #3366CC 107.14 45 25.00" },
+            Assert.Equal(new[] { "首页 #5EC707 229.30 120 66.67", "首页 #3366CC 57.32 30 16.67", "列表 #5EC707 114.65 60 33.33", "列表 #3366CC 286.62 150 83.33" },
                 Matches(graph, "padding-right:3px;\">(\\w+) </td><td[^>]*><div style=\"display:inline-block;[^\"]*background-color:(#\\w+); width:([\\d.]+)px;[^\"]*\" title=\"(\\d+)\"[^>]*></div> ([\\d.]+)%</td>"));
             Assert.Single(Regex.Matches(page, "function ReportGraphComputer"));
         }

@@ -87,9 +87,10 @@ function DownPosition(evt) {
     positionLeftDistance = parseInt(btnWMPprogressBox.style.left, 10) - (e.x ? e.x : e.pageX);
 }
 
-// Moves the media to a fraction of its duration, at the end of a drag of the progress knob.
+// Moves the media to a fraction of its duration, at the end of a drag of the progress knob. A bar of the
+// 230px minimum width leaves the knob no travel and gives no fraction (0 / 0): the media stays where it is.
 function SetPosition(fraction) {
-    if (isDragPosition && ooMediaPlayer.controls && ooMediaPlayer.currentMedia) {
+    if (isDragPosition && isFinite(fraction) && ooMediaPlayer.controls && ooMediaPlayer.currentMedia) {
         ooMediaPlayer.controls.currentPosition = fraction * ooMediaPlayer.currentMedia.duration;
     }
 }
