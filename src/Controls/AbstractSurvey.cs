@@ -27,10 +27,10 @@ namespace Ralrotix.Web.Controls
         {
             get
             {
-                object obj2 = this.ViewState["Question"];
-                if (obj2 != null)
+                object value = this.ViewState["Question"];
+                if (value != null)
                 {
-                    return (string)obj2;
+                    return (string)value;
                 }
                 return string.Empty;
             }
@@ -47,10 +47,10 @@ namespace Ralrotix.Web.Controls
         {
             get
             {
-                object obj2 = this.ViewState["Answer"];
-                if (obj2 != null)
+                object value = this.ViewState["Answer"];
+                if (value != null)
                 {
-                    return (string)obj2;
+                    return (string)value;
                 }
                 return string.Empty;
             }
@@ -91,8 +91,8 @@ namespace Ralrotix.Web.Controls
         {
             get
             {
-                object obj2 = this.ViewState["IsShowTotal"];
-                return ((obj2 != null) && ((bool)obj2));
+                object value = this.ViewState["IsShowTotal"];
+                return ((value != null) && ((bool)value));
             }
             set
             {
@@ -102,7 +102,7 @@ namespace Ralrotix.Web.Controls
         /// <summary>
         /// Post数据
         /// </summary>
-        private string _postdate = string.Empty;
+        private string _postdata = string.Empty;
         /// <summary>
         /// Post数据
         /// </summary>
@@ -110,11 +110,11 @@ namespace Ralrotix.Web.Controls
         {
             get
             {
-                return this._postdate;
+                return this._postdata;
             }
             set
             {
-                this._postdate = value;
+                this._postdata = value;
             }
         }
         /// <summary>
@@ -130,12 +130,12 @@ namespace Ralrotix.Web.Controls
             set { _title = value; }
         }
 
-        private DataTable _dbvar;
+        private DataTable _dbvalue;
         protected DataTable DBValue
         {
             get
             {
-                if (this._dbvar == null)
+                if (this._dbvalue == null)
                 {
                     ISurveyPage surveypage = this.Page as ISurveyPage;
                     StringBuilder builder = new StringBuilder();
@@ -149,26 +149,26 @@ namespace Ralrotix.Web.Controls
                     builder.Append(" AND ControlName=@ControlName");
                     builder.Append(" AND url=@url");
                     builder.Append(" AND Question=@Question");
-                    SqlParameter[] _Param = { 
+                    SqlParameter[] parameters = { 
                              new SqlParameter("@Question",SqlDbType.VarChar,200)
                             ,new SqlParameter("@Guid", SqlDbType.VarChar, 100)
                             ,new SqlParameter("@ControlName", SqlDbType.VarChar, 200)
                             ,new SqlParameter("@url", SqlDbType.VarChar, 400)
                             ,new SqlParameter("@title", SqlDbType.VarChar, 200)};
-                    _Param[0].Value = this.Question;
-                    _Param[1].Value = surveypage.GUID;
-                    _Param[2].Value = this.GetType().Name;
+                    parameters[0].Value = this.Question;
+                    parameters[1].Value = surveypage.GUID;
+                    parameters[2].Value = this.GetType().Name;
                     //执行规则: 假如遇到带? 号的地址,则取?号前面, 新增url字段,条件中使用url字段.
-                    string _sUrl = this.Page.Request.Url.ToString();
-                    if (_sUrl.IndexOf('?') > -1)
+                    string url = this.Page.Request.Url.ToString();
+                    if (url.IndexOf('?') > -1)
                     {
-                        _sUrl = _sUrl.Substring(0, _sUrl.IndexOf('?'));
+                        url = url.Substring(0, url.IndexOf('?'));
                     }
-                    _Param[3].Value = _sUrl;
-                    _Param[4].Value = this.Page.Title;
-                    this._dbvar = MSSQLPlus.ExecuteDataTable(CommandType.Text, builder, _Param);
+                    parameters[3].Value = url;
+                    parameters[4].Value = this.Page.Title;
+                    this._dbvalue = MSSQLPlus.ExecuteDataTable(CommandType.Text, builder, parameters);
                 }
-                return this._dbvar;
+                return this._dbvalue;
             }
         }
         /// <summary>
@@ -178,10 +178,10 @@ namespace Ralrotix.Web.Controls
         {
             get
             {
-                object obj2 = this.ViewState["ClientClick"];
-                if (obj2 != null)
+                object value = this.ViewState["ClientClick"];
+                if (value != null)
                 {
-                    return (string)obj2;
+                    return (string)value;
                 }
                 return string.Empty;
             }
@@ -197,10 +197,10 @@ namespace Ralrotix.Web.Controls
         {
             get
             {
-                object obj2 = this.ViewState["ClientName"];
-                if (obj2 != null)
+                object value = this.ViewState["ClientName"];
+                if (value != null)
                 {
-                    return (string)obj2;
+                    return (string)value;
                 }
                 return this.UniqueID;
             }
@@ -229,7 +229,7 @@ namespace Ralrotix.Web.Controls
                 builder.Append(" AND ControlName=@ControlName");
                 builder.Append(" AND Url=@url");
                 builder.Append(" )");
-                SqlParameter[] _Param ={
+                SqlParameter[] parameters ={
                              new SqlParameter("@Question", SqlDbType.VarChar, 200),
                              new SqlParameter("@Answer", SqlDbType.VarChar, -1),
                              new SqlParameter("@Guid", SqlDbType.VarChar, 100),
@@ -238,21 +238,21 @@ namespace Ralrotix.Web.Controls
                              new SqlParameter("@url", SqlDbType.VarChar, 400),
                              new SqlParameter("@title", SqlDbType.VarChar, 200)                           
                              };
-                _Param[0].Value = this.Question;
-                _Param[1].Value = this.PostData;
-                _Param[2].Value = surveypage.GUID;
-                _Param[3].Value = DateTime.UtcNow;
-                _Param[4].Value = this.GetType().Name;
+                parameters[0].Value = this.Question;
+                parameters[1].Value = this.PostData;
+                parameters[2].Value = surveypage.GUID;
+                parameters[3].Value = DateTime.UtcNow;
+                parameters[4].Value = this.GetType().Name;
                 if (this.Page.Request.Url.ToString().IndexOf("?") > 0)
                 {
-                    _Param[5].Value = this.Page.Request.Url.ToString().Substring(0, this.Page.Request.Url.ToString().IndexOf("?"));
+                    parameters[5].Value = this.Page.Request.Url.ToString().Substring(0, this.Page.Request.Url.ToString().IndexOf("?"));
                 }
                 else
                 {
-                    _Param[5].Value = this.Page.Request.Url.ToString();
+                    parameters[5].Value = this.Page.Request.Url.ToString();
                 }
-                _Param[6].Value = this.Page.Title;
-                MSSQLPlus.ExecuteNonQuery(CommandType.Text, builder, _Param);
+                parameters[6].Value = this.Page.Title;
+                MSSQLPlus.ExecuteNonQuery(CommandType.Text, builder, parameters);
 
             }
             this.Page.RegisterRequiresPostBack(this);
@@ -304,16 +304,16 @@ namespace Ralrotix.Web.Controls
                 if (this.drc.Length > 0)
                 {
                     writer.AddAttribute(HtmlTextWriterAttribute.Src, this.Page.ClientScript.GetWebResourceUrl(base.GetType(), "Ralrotix.Web.Controls.Survey.bar1.gif"));
-                    int num2 = 0;
+                    int share = 0;
                     if (this.DBValue.Rows.Count > 0 && this.drc.Length > 0)
                     {
-                        num2 = Convert.ToInt32(Math.Floor((this.drc.Length * 100.0) / this.DBValue.Rows.Count));
-                        string str = "该项目共获得{0}票，\n占总票数{1}的{2}%";
-                        str = string.Format(str, this.drc.Length, this.DBValue.Rows.Count, num2);
-                        writer.AddAttribute(HtmlTextWriterAttribute.Alt, str);
-                        num2 = Math.Max(0, num2 - 10);
+                        share = Convert.ToInt32(Math.Floor((this.drc.Length * 100.0) / this.DBValue.Rows.Count));
+                        string alt = "该项目共获得{0}票，\n占总票数{1}的{2}%";
+                        alt = string.Format(alt, this.drc.Length, this.DBValue.Rows.Count, share);
+                        writer.AddAttribute(HtmlTextWriterAttribute.Alt, alt);
+                        share = Math.Max(0, share - 10);
                     }
-                    writer.AddStyleAttribute(HtmlTextWriterStyle.Width, num2 + "%");
+                    writer.AddStyleAttribute(HtmlTextWriterStyle.Width, share + "%");
                     writer.AddStyleAttribute(HtmlTextWriterStyle.Height, "10px");
                     writer.RenderBeginTag(HtmlTextWriterTag.Img);
                     writer.RenderEndTag();

@@ -58,7 +58,6 @@ namespace Ralrotix.Web.Controls
 
         protected override void RenderMe(HtmlTextWriter writer)
         {
-            Page p = Page;
             // Attributes added before RenderBeginTag attach to that tag, so "selected" lands on
             // the label and "checked" on the input below.
             if (AnswerCount > 0)

@@ -20,10 +20,10 @@ namespace Ralrotix.Web.Controls
         {
             get
             {
-                object obj2 = this.ViewState["Width"];
-                if (obj2 != null)
+                object value = this.ViewState["Width"];
+                if (value != null)
                 {
-                    return (int)obj2;
+                    return (int)value;
                 }
                 return 50;
             }
@@ -36,10 +36,10 @@ namespace Ralrotix.Web.Controls
         {
             get
             {
-                object obj2 = this.ViewState["Height"];
-                if (obj2 != null)
+                object value = this.ViewState["Height"];
+                if (value != null)
                 {
-                    return (int)obj2;
+                    return (int)value;
                 }
                 return 0;
             }
@@ -112,7 +112,7 @@ namespace Ralrotix.Web.Controls
             return base.LoadPostData(postDataKey, postCollection);
         }
 
-        protected override System.Data.DataRow[] drc
+        protected override DataRow[] drc
         {
             get
             {

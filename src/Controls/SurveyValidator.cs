@@ -15,10 +15,10 @@ namespace Ralrotix.Web.Controls
         {
             get
             {
-                object obj2 = this.ViewState["SurveyRadioButtonClientName"];
-                if (obj2 != null)
+                object value = this.ViewState["SurveyRadioButtonClientName"];
+                if (value != null)
                 {
-                    return (string)obj2;
+                    return (string)value;
                 }
                 return string.Empty;
             }
@@ -34,10 +34,10 @@ namespace Ralrotix.Web.Controls
         {
             get
             {
-                object obj2 = this.ViewState["MaxCheckedNumber"];
-                if (obj2 != null)
+                object value = this.ViewState["MaxCheckedNumber"];
+                if (value != null)
                 {
-                    return (int)obj2;
+                    return (int)value;
                 }
                 return 1;
             }
@@ -53,10 +53,10 @@ namespace Ralrotix.Web.Controls
         {
             get
             {
-                object obj2 = this.ViewState["MinCheckednumber"];
-                if (obj2 != null)
+                object value = this.ViewState["MinCheckednumber"];
+                if (value != null)
                 {
-                    return (int)obj2;
+                    return (int)value;
                 }
                 return 0;
             }
@@ -71,20 +71,20 @@ namespace Ralrotix.Web.Controls
         /// <returns></returns>
         protected override bool EvaluateIsValid()
         {
-            int num = 0;
+            int answered = 0;
             if (!string.IsNullOrEmpty(this.ControlToValidate))
             {
                 string controlValidationValue = base.GetControlValidationValue(this.ControlToValidate);
                 if (!string.IsNullOrEmpty(controlValidationValue))
                 {
-                    num++;
+                    answered++;
                 }
             }
             if ((!string.IsNullOrEmpty(this.SurveyRadioButtonClientName) && (!string.IsNullOrEmpty(this.Page.Request.Form[this.SurveyRadioButtonClientName]))))
             {
-                num++;
+                answered++;
             }
-            if ((num >= this.MinCheckednumber) && (num <= this.MaxCheckedNumber))
+            if ((answered >= this.MinCheckednumber) && (answered <= this.MaxCheckedNumber))
             {
                 return true;
             }
