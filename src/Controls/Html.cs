@@ -96,15 +96,15 @@ namespace Ralrotix.Web.Controls
             base.OnPreRender(e);
             if (Page != null && Page.Header != null)
             {
-                HtmlGenericControl gen = new HtmlGenericControl();
-                gen.ID = "jwplayerjs";
-                if (Page.Header.FindControl(gen.ID) == null)
+                HtmlGenericControl jwplayer = new HtmlGenericControl();
+                jwplayer.ID = "jwplayerjs";
+                if (Page.Header.FindControl(jwplayer.ID) == null)
                 {
-                    gen.TagName = HtmlTextWriterTag.Script.ToString();
-                    gen.Attributes["language"] = "javascript";
-                    gen.Attributes["type"] = "text/javascript";
-                    gen.Attributes["src"] = "/js/jwplayer.js";
-                    Page.Header.Controls.Add(gen);
+                    jwplayer.TagName = HtmlTextWriterTag.Script.ToString();
+                    jwplayer.Attributes["language"] = "javascript";
+                    jwplayer.Attributes["type"] = "text/javascript";
+                    jwplayer.Attributes["src"] = "/js/jwplayer.js";
+                    Page.Header.Controls.Add(jwplayer);
                 }
             }
         }
@@ -220,15 +220,15 @@ namespace Ralrotix.Web.Controls
             base.OnPreRender(e);
             if (Page != null && Page.Header != null)
             {
-                HtmlGenericControl gen = new HtmlGenericControl();
-                gen.ID = "swfformfix2";
-                if (Page.Header.FindControl(gen.ID) == null)
+                HtmlGenericControl swfformfix = new HtmlGenericControl();
+                swfformfix.ID = "swfformfix2";
+                if (Page.Header.FindControl(swfformfix.ID) == null)
                 {
-                    gen.TagName = HtmlTextWriterTag.Script.ToString();
-                    gen.Attributes["language"] = "javascript";
-                    gen.Attributes["type"] = "text/javascript";
-                    gen.Attributes["src"] = "/Flash/swfformfix2.js";
-                    Page.Header.Controls.Add(gen);
+                    swfformfix.TagName = HtmlTextWriterTag.Script.ToString();
+                    swfformfix.Attributes["language"] = "javascript";
+                    swfformfix.Attributes["type"] = "text/javascript";
+                    swfformfix.Attributes["src"] = "/Flash/swfformfix2.js";
+                    Page.Header.Controls.Add(swfformfix);
                 }
             }
         }
@@ -369,39 +369,39 @@ namespace Ralrotix.Web.Controls
             base.OnPreRender(e);
             if (Page != null && Page.Header != null)
             {
-                HtmlGenericControl gen = new HtmlGenericControl();
-                gen.ID = "swfformfix2";
-                if (Page.Header.FindControl(gen.ID) == null)
+                HtmlGenericControl swfformfix = new HtmlGenericControl();
+                swfformfix.ID = "swfformfix2";
+                if (Page.Header.FindControl(swfformfix.ID) == null)
                 {
-                    gen.TagName = HtmlTextWriterTag.Script.ToString();
-                    gen.Attributes["language"] = "javascript";
-                    gen.Attributes["type"] = "text/javascript";
-                    gen.Attributes["src"] = "/Flash/swfformfix2.js";
-                    Page.Header.Controls.Add(gen);
+                    swfformfix.TagName = HtmlTextWriterTag.Script.ToString();
+                    swfformfix.Attributes["language"] = "javascript";
+                    swfformfix.Attributes["type"] = "text/javascript";
+                    swfformfix.Attributes["src"] = "/Flash/swfformfix2.js";
+                    Page.Header.Controls.Add(swfformfix);
                 }
 
                 // The control's own ClientID is used here. The swfobject script and the
                 // flashvars/params globals are added only when that id is non-empty.
                 if(!String.IsNullOrEmpty(this.ClientID))
                 {
-                    HtmlGenericControl gen1 = new HtmlGenericControl();
-                    gen1.ID = "swfobject";
-                    if(Page.Header.FindControl(gen1.ID) == null)
+                    HtmlGenericControl swfobject = new HtmlGenericControl();
+                    swfobject.ID = "swfobject";
+                    if(Page.Header.FindControl(swfobject.ID) == null)
                     {
-                        gen1.TagName = HtmlTextWriterTag.Script.ToString();
-                        gen1.Attributes["language"] = "javascript";
-                        gen1.Attributes["type"] = "text/javascript";
-                        gen1.Attributes["src"] = "/Flash/swfobject.js";
-                        Page.Header.Controls.Add(gen1);
+                        swfobject.TagName = HtmlTextWriterTag.Script.ToString();
+                        swfobject.Attributes["language"] = "javascript";
+                        swfobject.Attributes["type"] = "text/javascript";
+                        swfobject.Attributes["src"] = "/Flash/swfobject.js";
+                        Page.Header.Controls.Add(swfobject);
                     }
 
                     // This inline block has no ID and is added on every PreRender, so each Flash
                     // control on a page declares the global flashvars, params and attributes again.
                     // Its own flashvars are kept as ClientID_flashvars for its startup script.
-                    HtmlGenericControl gen2 = new HtmlGenericControl();
-                    gen2.TagName = HtmlTextWriterTag.Script.ToString();
-                    gen2.Attributes["language"] = "javascript";
-                    gen2.Attributes["type"] = "text/javascript";
+                    HtmlGenericControl globals = new HtmlGenericControl();
+                    globals.TagName = HtmlTextWriterTag.Script.ToString();
+                    globals.Attributes["language"] = "javascript";
+                    globals.Attributes["type"] = "text/javascript";
 
                     StringBuilder sb = new StringBuilder();
                     sb.Append("var flashvars = {};" + Environment.NewLine);
@@ -415,8 +415,8 @@ namespace Ralrotix.Web.Controls
                     sb.Append("params.wmode = \"window\";" + Environment.NewLine);
                     sb.Append("var attributes = {};" + Environment.NewLine);
                     sb.Append("var " + this.ClientID + "_flashvars = flashvars;" + Environment.NewLine);
-                    gen2.InnerHtml = sb.ToString();
-                    Page.Header.Controls.Add(gen2);
+                    globals.InnerHtml = sb.ToString();
+                    Page.Header.Controls.Add(globals);
                 }
             }
         }

@@ -12,29 +12,29 @@ namespace Ralrotix.Web.Controls
         {
             if (page != null && page.Header != null)
             {
-                string CacheId = "RemoveCache";
-                if (page.Header.FindControl(CacheId) == null)
+                string cacheId = "RemoveCache";
+                if (page.Header.FindControl(cacheId) == null)
                 {
-                    HtmlMeta CacheControlMeta1 = new HtmlMeta();
-                    CacheControlMeta1.ID = CacheId;
-                    CacheControlMeta1.HttpEquiv = "nocache";
-                    CacheControlMeta1.Content = "no-cache";
-                    page.Header.Controls.Add(CacheControlMeta1);
+                    HtmlMeta noCacheMeta = new HtmlMeta();
+                    noCacheMeta.ID = cacheId;
+                    noCacheMeta.HttpEquiv = "nocache";
+                    noCacheMeta.Content = "no-cache";
+                    page.Header.Controls.Add(noCacheMeta);
 
-                    HtmlMeta CacheControlMeta2 = new HtmlMeta();
-                    CacheControlMeta2.HttpEquiv = "Pragma";
-                    CacheControlMeta2.Content = "no-cache";
-                    page.Header.Controls.Add(CacheControlMeta2);
+                    HtmlMeta pragmaMeta = new HtmlMeta();
+                    pragmaMeta.HttpEquiv = "Pragma";
+                    pragmaMeta.Content = "no-cache";
+                    page.Header.Controls.Add(pragmaMeta);
 
-                    HtmlMeta CacheControlMeta3 = new HtmlMeta();
-                    CacheControlMeta3.HttpEquiv = "Cache-Control";
-                    CacheControlMeta3.Content = "no-cache";
-                    page.Header.Controls.Add(CacheControlMeta3);
+                    HtmlMeta cacheControlMeta = new HtmlMeta();
+                    cacheControlMeta.HttpEquiv = "Cache-Control";
+                    cacheControlMeta.Content = "no-cache";
+                    page.Header.Controls.Add(cacheControlMeta);
 
-                    HtmlMeta CacheControlMeta4 = new HtmlMeta();
-                    CacheControlMeta4.HttpEquiv = "Expires";
-                    CacheControlMeta4.Content = "0";
-                    page.Header.Controls.Add(CacheControlMeta4);
+                    HtmlMeta expiresMeta = new HtmlMeta();
+                    expiresMeta.HttpEquiv = "Expires";
+                    expiresMeta.Content = "0";
+                    page.Header.Controls.Add(expiresMeta);
                 }
             }
         }

@@ -193,7 +193,7 @@ namespace Ralrotix.Web.Controls
         protected override void PerformDataBinding(IEnumerable data)
         {
             // Span id in the header that the click script writes the running sum into.
-            string clientID = this.ClientID + "_computer";
+            string computerId = this.ClientID + "_computer";
             base.PerformDataBinding(data);
             if (_valuefiled != String.Empty)
             {
@@ -250,7 +250,7 @@ namespace Ralrotix.Web.Controls
                             }
                         }
                     }
-                    int maxValue2 = maxValue;
+                    int rawMaxValue = maxValue;
                     // Adds 5% headroom so the tallest bar stops short of the top. Example: a max
                     // of 200 becomes a scale of 210, and that bar is drawn at 200/210 of the
                     // height.
@@ -271,7 +271,7 @@ namespace Ralrotix.Web.Controls
                     sbHtml.Append("    <table style=\"width:100%\">");
                     sbHtml.Append("    <tr>");
                     sbHtml.Append("        <td><strong>" + HttpUtility.HtmlEncode(this.Title) + "</strong></td>\n");
-                    sbHtml.Append("        <td style=\"text-align:right\"><span id=\"" + clientID + "\"></span>");
+                    sbHtml.Append("        <td style=\"text-align:right\"><span id=\"" + computerId + "\"></span>");
                     if (this.ShowAvg)
                     {
                         // Integer division of the first field's total over the rows; 0 when no row
@@ -301,7 +301,7 @@ namespace Ralrotix.Web.Controls
                         for (i = 0; i < 4; i++)
                         {
                             sbHtml.Append("<tr>\n");
-                            sbHtml.Append("    <td style=\"vertical-align:top; text-align:right;\">" + (maxValue2 - ((maxValue2 / 4) * i)) + "</td>\n");
+                            sbHtml.Append("    <td style=\"vertical-align:top; text-align:right;\">" + (rawMaxValue - ((rawMaxValue / 4) * i)) + "</td>\n");
                             sbHtml.Append("</tr>\n");
                         }
                         sbHtml.Append("        </table>\n");
@@ -337,7 +337,7 @@ namespace Ralrotix.Web.Controls
                                 sbHtml.Append("<td valign=\"bottom\">");
                                 sbHtml.Append("<div style=\"background-color:");
                                 sbHtml.Append(System.Drawing.ColorTranslator.ToHtml(lstcolor[color]));
-                                sbHtml.Append("; height:" + (h.ToString("F")) + "px; width:5px;cursor:pointer;\" title=\"" + lstValue[i] + "\" onclick=\"ReportGraphComputer(this,'" + clientID + "')\">");
+                                sbHtml.Append("; height:" + h.ToString("F") + "px; width:5px;cursor:pointer;\" title=\"" + lstValue[i] + "\" onclick=\"ReportGraphComputer(this,'" + computerId + "')\">");
                                 sbHtml.Append("</div></td>");
                             }
                             color++;
@@ -403,7 +403,7 @@ namespace Ralrotix.Web.Controls
                                 sbHtml.Append("<td style=\"background-color:White; border-left:1px solid black;border-right:1px solid black;\">");
                                 sbHtml.Append("<div style=\"display:inline-block;margin-bottom:3px;background-color:");
                                 sbHtml.Append(System.Drawing.ColorTranslator.ToHtml(lstcolor[color]));
-                                sbHtml.Append("; width:" + width.ToString("F") + "px; overflow:hidden;height:5px;cursor:pointer;\" title=\"" + lstValue[i] + "\" onclick=\"ReportGraphComputer(this,'" + clientID + "')\"></div>");
+                                sbHtml.Append("; width:" + width.ToString("F") + "px; overflow:hidden;height:5px;cursor:pointer;\" title=\"" + lstValue[i] + "\" onclick=\"ReportGraphComputer(this,'" + computerId + "')\"></div>");
                                 // Share of the total as a percentage with two decimals. A zero
                                 // total would give NaN or Infinity, but the guard above skips zero
                                 // values.

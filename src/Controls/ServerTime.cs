@@ -59,22 +59,22 @@ namespace Ralrotix.Web.Controls
 
                 // The server's local time is baked into the page in one format whatever the
                 // culture, with slashes so Date.parse can read it, e.g. "2024/02/03 10:00:00".
-                ret.Append("var NowTime = \"" + DateTime.UtcNow.ToLocalTime().ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture).Replace("-", "/") + "\";" + Environment.NewLine);
+                ret.Append("var NowTime = \"" + DateTime.UtcNow.ToLocalTime().ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "\";" + Environment.NewLine);
                 ret.Append("var ClientTime = new Date();" + Environment.NewLine);
                 // Offset in whole seconds between server and browser clocks, applied on every tick
                 // below.
                 ret.Append("var diffSecond = parseInt(parseInt((Date.parse(NowTime)-ClientTime.getTime()))/1000);" + Environment.NewLine);
-                string idstr = "ServerTimeJS";
+                string scriptId = "ServerTimeJS";
                 // The shared variables are added once per page, however many clocks are on it.
-                if (Page.Header.FindControl(idstr) == null)
+                if (Page.Header.FindControl(scriptId) == null)
                 {
-                    System.Web.UI.HtmlControls.HtmlGenericControl javascript = new System.Web.UI.HtmlControls.HtmlGenericControl();
-                    javascript.ID = idstr;
-                    javascript.TagName = (HtmlTextWriterTag.Script).ToString();
-                    javascript.Attributes["language"] = "javascript";
-                    javascript.Attributes["type"] = "text/javascript";
-                    javascript.InnerHtml = ret.ToString();
-                    Page.Header.Controls.Add(javascript);
+                    System.Web.UI.HtmlControls.HtmlGenericControl variablesScript = new System.Web.UI.HtmlControls.HtmlGenericControl();
+                    variablesScript.ID = scriptId;
+                    variablesScript.TagName = HtmlTextWriterTag.Script.ToString();
+                    variablesScript.Attributes["language"] = "javascript";
+                    variablesScript.Attributes["type"] = "text/javascript";
+                    variablesScript.InnerHtml = ret.ToString();
+                    Page.Header.Controls.Add(variablesScript);
                 }
                 ret.Length = 0;
                 // Each clock gets its own function named after its ClientID, so several clocks can
@@ -103,12 +103,12 @@ namespace Ralrotix.Web.Controls
                 ret.Append("    var showtime=document.getElementById(\"" + ClientID + "\");" + Environment.NewLine);
                 ret.Append("    showtime.innerHTML = clocktext;" + Environment.NewLine);
                 ret.Append("}");
-                System.Web.UI.HtmlControls.HtmlGenericControl javascript2 = new System.Web.UI.HtmlControls.HtmlGenericControl();
-                javascript2.TagName = (HtmlTextWriterTag.Script).ToString();
-                javascript2.Attributes["language"] = "javascript";
-                javascript2.Attributes["type"] = "text/javascript";
-                javascript2.InnerHtml = ret.ToString();
-                Page.Header.Controls.Add(javascript2);
+                System.Web.UI.HtmlControls.HtmlGenericControl clockScript = new System.Web.UI.HtmlControls.HtmlGenericControl();
+                clockScript.TagName = HtmlTextWriterTag.Script.ToString();
+                clockScript.Attributes["language"] = "javascript";
+                clockScript.Attributes["type"] = "text/javascript";
+                clockScript.InnerHtml = ret.ToString();
+                Page.Header.Controls.Add(clockScript);
             }
         }
 

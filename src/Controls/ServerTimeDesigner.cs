@@ -9,11 +9,11 @@ namespace Ralrotix.Web.Controls
     public class ServerTimeDesigner : ControlDesigner
     {
         private ServerTime webControl;
-        public override void Initialize(System.ComponentModel.IComponent ponent)
+        public override void Initialize(System.ComponentModel.IComponent component)
         {
-            base.Initialize(ponent);
+            base.Initialize(component);
             // Kept so the empty design-time HTML can read the control's ID.
-            webControl = (ServerTime)ponent;
+            webControl = (ServerTime)component;
         }
         public override string GetDesignTimeHtml()
         {
@@ -22,8 +22,7 @@ namespace Ralrotix.Web.Controls
 
         protected override string GetEmptyDesignTimeHtml()
         {
-            string designTimeHtml = "[{0}]";
-            return string.Format(designTimeHtml, webControl.ID);
+            return string.Format("[{0}]", webControl.ID);
         }
     }
 }

@@ -108,13 +108,13 @@ namespace Ralrotix.Web.Controls
             for (int i = 0; i < count; i++)
             {
                 // Every child must be a SwitchPanel; markup parsing keeps only those.
-                SwitchPanel _switch = this.Controls[i] as SwitchPanel;
+                SwitchPanel panel = this.Controls[i] as SwitchPanel;
                 if (i == 0)
                 {
                     writer.AddAttribute(HtmlTextWriterAttribute.Class, "option1ed");
                     // Set during Render, after view state is saved, so this value is not
                     // persisted. It must run before the panels render, which read Display.
-                    _switch.Display = true;
+                    panel.Display = true;
                 }
                 else
                 {
@@ -122,10 +122,10 @@ namespace Ralrotix.Web.Controls
                 }
                 // Written without encoding so the quotes stay literal in the handler.
                 writer.AddAttribute(HtmlTextWriterAttribute.Onclick,
-                    "return SwitchPanelshift('" + _switch.ClientID + "',this)",
+                    "return SwitchPanelshift('" + panel.ClientID + "',this)",
                     false);
                 writer.RenderBeginTag(HtmlTextWriterTag.Span);
-                writer.Write(_switch.PanelName);
+                writer.Write(panel.PanelName);
                 writer.RenderEndTag();
             }
             writer.RenderEndTag();
