@@ -61,11 +61,11 @@ namespace Ralrotix.Web.Controls
                 {
                     if (!string.IsNullOrEmpty(PagesName) && Page.Request.QueryString[PagesName] != null)
                     {
-                        int.TryParse(Page.Request.QueryString[PagesName].ToString(), out cpi);
+                        int.TryParse(Page.Request.QueryString[PagesName], out cpi);
                     }
                     else if (Page.Request.QueryString["pages"] != null)
                     {
-                        int.TryParse(Page.Request.QueryString["pages"].ToString(), out cpi);
+                        int.TryParse(Page.Request.QueryString["pages"], out cpi);
                     }
                 }
                 else
@@ -111,10 +111,9 @@ namespace Ralrotix.Web.Controls
             {
                 if (ViewState["CssUrl"] == null)
                 {
-                    string url = Page.ClientScript.GetWebResourceUrl(
+                    return Page.ClientScript.GetWebResourceUrl(
                         GetType(),
                         "Ralrotix.Web.Controls.Pagination.Pagination.css");
-                    return url;
                 }
                 return ViewState["CssUrl"].ToString();
             }
@@ -202,7 +201,7 @@ namespace Ralrotix.Web.Controls
                     {
                         if (this.Mode == PaginationMode.Get)
                         {
-                            if (HttpContext.Current.Request.RawUrl.ToString().Contains(this.PagesName + "="))
+                            if (HttpContext.Current.Request.RawUrl.Contains(this.PagesName + "="))
                             {
                                 // Rewrites the existing page number in the current URL: $1 keeps
                                 // everything up to "name=", $3 everything after its value, which
@@ -210,13 +209,13 @@ namespace Ralrotix.Web.Controls
                                 // "/list.aspx?type=3&pages=5&x=1" becomes "…pages=4&x=1".
                                 // Without the name, the parameter is appended with "&" or starts a
                                 // new query with "?".
-                                writer.AddAttribute(HtmlTextWriterAttribute.Href, Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(),
+                                writer.AddAttribute(HtmlTextWriterAttribute.Href, Regex.Replace(HttpContext.Current.Request.RawUrl,
                                     "(.+" + this.PagesName + "=)([^&]*)(.*)", "$1") + (this.CurrentPageIndex - 3 + i).ToString() +
-                                Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(),
+                                Regex.Replace(HttpContext.Current.Request.RawUrl,
                                 "(.+" + this.PagesName + "=)([^&]*)(.*)", "$3"));
                             }
                             else if (HttpContext.Current.Request.QueryString.Count != 0)
-                                writer.AddAttribute(HtmlTextWriterAttribute.Href, HttpContext.Current.Request.RawUrl.ToString() + "&" + this.PagesName + "=" + (this.CurrentPageIndex - 3 + i).ToString());
+                                writer.AddAttribute(HtmlTextWriterAttribute.Href, HttpContext.Current.Request.RawUrl + "&" + this.PagesName + "=" + (this.CurrentPageIndex - 3 + i).ToString());
                             else
                                 writer.AddAttribute(HtmlTextWriterAttribute.Href, "?" + this.PagesName + "=" + (this.CurrentPageIndex - 3 + i).ToString());
                             writer.AddAttribute(HtmlTextWriterAttribute.Class, "pagenumber");
@@ -260,12 +259,12 @@ namespace Ralrotix.Web.Controls
                     {
                         if (this.Mode == PaginationMode.Get)
                         {
-                            if (HttpContext.Current.Request.RawUrl.ToString().Contains(this.PagesName + "="))
+                            if (HttpContext.Current.Request.RawUrl.Contains(this.PagesName + "="))
                             {
-                                writer.AddAttribute(HtmlTextWriterAttribute.Href, Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(), "(.+" + this.PagesName + "=)([^&]*)(.*)", "$1") + (this.CurrentPageIndex + i).ToString() + Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(), "(.+" + this.PagesName + "=)([^&]*)(.*)", "$3"));
+                                writer.AddAttribute(HtmlTextWriterAttribute.Href, Regex.Replace(HttpContext.Current.Request.RawUrl, "(.+" + this.PagesName + "=)([^&]*)(.*)", "$1") + (this.CurrentPageIndex + i).ToString() + Regex.Replace(HttpContext.Current.Request.RawUrl, "(.+" + this.PagesName + "=)([^&]*)(.*)", "$3"));
                             }
                             else if (HttpContext.Current.Request.QueryString.Count != 0)
-                                writer.AddAttribute(HtmlTextWriterAttribute.Href, HttpContext.Current.Request.RawUrl.ToString() + "&" + this.PagesName + "=" + (this.CurrentPageIndex + i).ToString());
+                                writer.AddAttribute(HtmlTextWriterAttribute.Href, HttpContext.Current.Request.RawUrl + "&" + this.PagesName + "=" + (this.CurrentPageIndex + i).ToString());
                             else
                                 writer.AddAttribute(HtmlTextWriterAttribute.Href, "?" + this.PagesName + "=" + (this.CurrentPageIndex + i).ToString());
                             writer.AddAttribute(HtmlTextWriterAttribute.Class, "pagenumber");
@@ -313,27 +312,27 @@ namespace Ralrotix.Web.Controls
                     writer.Write("&nbsp;&nbsp;");
                     writer.Write("到第");
                     writer.Write("<input id=\"" + UniqueID + "_input\" type=\"text\" onkeypress=\"if(event.keyCode==13){location.href='");
-                    if (HttpContext.Current.Request.RawUrl.ToString().Contains(this.PagesName + "="))
+                    if (HttpContext.Current.Request.RawUrl.Contains(this.PagesName + "="))
                     {
                         // As in the links above, [^&]* also replaces a page value that is empty or
                         // not a number. The typed text is inserted between the two halves.
-                        writer.Write(EncodeScriptString(Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(), "(.+" + this.PagesName + "=)([^&]*)(.*)", "$1")) + "'+this.value+'" + EncodeScriptString(Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(), "(.+" + this.PagesName + "=)([^&]*)(.*)", "$3")) + "'");
+                        writer.Write(EncodeScriptString(Regex.Replace(HttpContext.Current.Request.RawUrl, "(.+" + this.PagesName + "=)([^&]*)(.*)", "$1")) + "'+this.value+'" + EncodeScriptString(Regex.Replace(HttpContext.Current.Request.RawUrl, "(.+" + this.PagesName + "=)([^&]*)(.*)", "$3")) + "'");
                     }
                     else if (HttpContext.Current.Request.QueryString.Count != 0)
-                        writer.Write(EncodeScriptString(HttpContext.Current.Request.RawUrl.ToString() + "&" + this.PagesName + "=") + "'+this.value");
+                        writer.Write(EncodeScriptString(HttpContext.Current.Request.RawUrl + "&" + this.PagesName + "=") + "'+this.value");
                     else
-                        writer.Write(EncodeScriptString(HttpContext.Current.Request.RawUrl.ToString() + "?" + this.PagesName + "=") + "'+this.value");
+                        writer.Write(EncodeScriptString(HttpContext.Current.Request.RawUrl + "?" + this.PagesName + "=") + "'+this.value");
                     writer.Write(";return false;}\" class=\"page_input\"/>");
                     writer.Write("页");
                     // The button reads the text box by the id written on the input above; the
                     // "_input" suffix keeps it apart from the id of the control's own div.
                     writer.Write("<input id=\"btn" + UniqueID + "\" type=\"button\" value=\"go\" onclick=\"location.href='");
-                    if (HttpContext.Current.Request.RawUrl.ToString().Contains(this.PagesName + "="))
-                        writer.Write(EncodeScriptString(Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(), "(.+" + this.PagesName + "=)([^&]*)(.*)", "$1")) + "'+document.getElementById('" + UniqueID + "_input').value+'" + EncodeScriptString(Regex.Replace(HttpContext.Current.Request.RawUrl.ToString(), "(.+" + this.PagesName + "=)([^&]*)(.*)", "$3")) + "'");
+                    if (HttpContext.Current.Request.RawUrl.Contains(this.PagesName + "="))
+                        writer.Write(EncodeScriptString(Regex.Replace(HttpContext.Current.Request.RawUrl, "(.+" + this.PagesName + "=)([^&]*)(.*)", "$1")) + "'+document.getElementById('" + UniqueID + "_input').value+'" + EncodeScriptString(Regex.Replace(HttpContext.Current.Request.RawUrl, "(.+" + this.PagesName + "=)([^&]*)(.*)", "$3")) + "'");
                     else if (HttpContext.Current.Request.QueryString.Count != 0)
-                        writer.Write(EncodeScriptString(HttpContext.Current.Request.RawUrl.ToString() + "&" + this.PagesName + "=") + "'+document.getElementById('" + UniqueID + "_input').value");
+                        writer.Write(EncodeScriptString(HttpContext.Current.Request.RawUrl + "&" + this.PagesName + "=") + "'+document.getElementById('" + UniqueID + "_input').value");
                     else
-                        writer.Write(EncodeScriptString(HttpContext.Current.Request.RawUrl.ToString() + "?" + this.PagesName + "=") + "'+document.getElementById('" + UniqueID + "_input').value");
+                        writer.Write(EncodeScriptString(HttpContext.Current.Request.RawUrl + "?" + this.PagesName + "=") + "'+document.getElementById('" + UniqueID + "_input').value");
                     writer.Write(";\"/>");
                 }
             }

@@ -27,9 +27,8 @@ namespace Ralrotix.Web.Controls
             {
                 if (this.ViewState["CssUrl"] == null)
                 {
-                    string url = this.Page.ClientScript.GetWebResourceUrl(this.GetType(),
+                    return this.Page.ClientScript.GetWebResourceUrl(this.GetType(),
                         "Ralrotix.Web.Controls.SwitchPanel.SwitchPanel.css");
-                    return url;
                 }
                 return this.ViewState["CssUrl"].ToString();
             }

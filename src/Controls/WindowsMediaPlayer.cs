@@ -175,13 +175,13 @@ namespace Ralrotix.Web.Controls
                     // 270px video area. The URL is JavaScript-encoded because it sits inside a
                     // quoted script string. The booleans are lower-cased so the script sees true
                     // or false.
-                    strScript.AppendFormat("    oPlayer = new MediaPlayer(\"{0}\", \"{1}\", \"{2}\", {3}, {4});" + Environment.NewLine, Width.Value < 230 ? "230" : (Width.Value).ToString(), (Height.Value - 30).ToString(), HttpUtility.JavaScriptStringEncode(MediaAddress), isAudio.ToString().ToLower(), AutoStart.ToString().ToLower());
+                    strScript.AppendFormat("    oPlayer = new MediaPlayer(\"{0}\", \"{1}\", \"{2}\", {3}, {4});" + Environment.NewLine, Width.Value < 230 ? "230" : Width.Value.ToString(), (Height.Value - 30).ToString(), HttpUtility.JavaScriptStringEncode(MediaAddress), isAudio.ToString().ToLower(), AutoStart.ToString().ToLower());
                     strScript.Append("    oPlayer.Init();" + Environment.NewLine);
                     strScript.Append("}" + Environment.NewLine);
 
                     //创建播放器
                     strScript.Append("function InitPlayer() {" + Environment.NewLine);
-                    strScript.AppendFormat("    var strMMSPlayer;" + Environment.NewLine, ClientID);
+                    strScript.Append("    var strMMSPlayer;" + Environment.NewLine);
                     // IE hosts the player as an ActiveX object found by class id. Other browsers
                     // use an embed with the plugin's MIME type. Both get the same parameters.
                     strScript.Append("    if (isIE == true) {" + Environment.NewLine);
@@ -329,7 +329,7 @@ namespace Ralrotix.Web.Controls
                     // The mute image is only updated once the player has a state. Before that the
                     // button keeps its disabled image.
                     strScript.Append("         if (ooMediaPlayer.playState != 0) " + Environment.NewLine);
-                    strScript.AppendFormat("       btnMute.src = (ooMediaPlayer.settings.volume == 0 ? \"" + this.Page.ClientScript.GetWebResourceUrl(this.GetType(), "Ralrotix.Web.Controls.Player.WindowsMediaPlayer.images.mute_out.gif") + "\" : \"" + this.Page.ClientScript.GetWebResourceUrl(this.GetType(), "Ralrotix.Web.Controls.Player.WindowsMediaPlayer.images.muteno_out.gif") + "\")" + Environment.NewLine, 0);
+                    strScript.Append("       btnMute.src = (ooMediaPlayer.settings.volume == 0 ? \"" + this.Page.ClientScript.GetWebResourceUrl(this.GetType(), "Ralrotix.Web.Controls.Player.WindowsMediaPlayer.images.mute_out.gif") + "\" : \"" + this.Page.ClientScript.GetWebResourceUrl(this.GetType(), "Ralrotix.Web.Controls.Player.WindowsMediaPlayer.images.muteno_out.gif") + "\")" + Environment.NewLine);
                     strScript.Append("     }" + Environment.NewLine);
                     strScript.Append("}" + Environment.NewLine);
 
@@ -410,8 +410,8 @@ namespace Ralrotix.Web.Controls
                 }
 
                 //引入CSS文件
-                String strCSsName = "WindowsMediaPlayerCss";
-                if (this.Page.Header.FindControl(strCSsName) == null)
+                String strCssName = "WindowsMediaPlayerCss";
+                if (this.Page.Header.FindControl(strCssName) == null)
                 {
                     StringBuilder strCSS = new StringBuilder();
                     strCSS.Append ("#WMP_objectHost {");
@@ -427,7 +427,7 @@ namespace Ralrotix.Web.Controls
                     }
                     strCSS.Append("\r\n                        }\r\n                        #WMP_controlBar {\r\n                            position:relative;\r\n                            height:30px;\r\n                    ");
                     // The control bar uses the same 230px minimum width as the player.
-                    strCSS.AppendFormat("\twidth:{0}px;", Width.Value < 230 ? "230" : (Width.Value).ToString());
+                    strCSS.AppendFormat("\twidth:{0}px;", Width.Value < 230 ? "230" : Width.Value.ToString());
                     strCSS.Append("\tbackground:url(" + this.Page.ClientScript.GetWebResourceUrl(this.GetType(), "Ralrotix.Web.Controls.Player.WindowsMediaPlayer.images.control_bg.jpg") + ") repeat-x top;");
                     strCSS.Append("\r\n                        }\r\n                        #WMP_playBtn {\r\n                            position:absolute;\r\n                    \t    left:3px;\r\n                    \t    bottom:0px;\r\n                        }\r\n                        #WMP_stopBtn {\r\n                    \t    position:absolute;\r\n                    \t    left:30px;\r\n                    \t    bottom:5px;\r\n                        }\r\n                        #WMP_progressZone {\r\n                    ");
                     // The progress track fills what the fixed-width parts leave. For Width 400 it
@@ -466,7 +466,7 @@ namespace Ralrotix.Web.Controls
                     strCSS.Append("}");
 
                     HtmlGenericControl hlCss = new HtmlGenericControl();
-                    hlCss.ID = strCSsName;
+                    hlCss.ID = strCssName;
                     hlCss.TagName = HtmlTextWriterTag.Style.ToString();
                     hlCss.Attributes["type"] = "text/css";
                     // InnerText HTML-encodes the text it is given, and the CSS built here contains
@@ -509,7 +509,7 @@ namespace Ralrotix.Web.Controls
             // The picture matches the video area: width is at least 230. Height is Height-30,
             // except that a Height under 255 other than 30 gives 225. Height 300 gives 270, and
             // Height 200 gives 225.
-            strContent.AppendFormat("  <div id=\"Image_Box\"><img id=\"ShowPic\" src=\"{0}\" width=\"{1}\" height=\"{2}\"></div>" + Environment.NewLine, strImgSrc, Width.Value < 230 ? "230" : (Width.Value).ToString(), Height.Value < 255 && Height.Value != 30 ? "225" : ((Height.Value) - 30).ToString());
+            strContent.AppendFormat("  <div id=\"Image_Box\"><img id=\"ShowPic\" src=\"{0}\" width=\"{1}\" height=\"{2}\"></div>" + Environment.NewLine, strImgSrc, Width.Value < 230 ? "230" : Width.Value.ToString(), Height.Value < 255 && Height.Value != 30 ? "225" : (Height.Value - 30).ToString());
             //控制栏
             strContent.Append("  <div id=\"WMP_controlBar\"> <img id=\"WMP_playBtn\" src=\"" + this.Page.ClientScript.GetWebResourceUrl(this.GetType(), "Ralrotix.Web.Controls.Player.WindowsMediaPlayer.images.suspend_disable.gif") + "\" width=\"27\" height=\"30\" /> <img id=\"WMP_stopBtn\" src=\"" + this.Page.ClientScript.GetWebResourceUrl(this.GetType(), "Ralrotix.Web.Controls.Player.WindowsMediaPlayer.images.stop_disable.gif") + "\" width=\"19\" height=\"19\" />" + Environment.NewLine);
             //进度条容器

@@ -36,12 +36,12 @@ namespace Ralrotix.Web.HttpHandlers
             {
                 if (Regex.IsMatch(searchValue, userReWrite.Key.ToString(), RegexOptions.IgnoreCase))
                 {
-                    Hashtable ReWrite = userReWrite.Value as Hashtable;
+                    Hashtable rewrite = userReWrite.Value as Hashtable;
 
                     // "jump" rewrites internally to a page; the browser URL does not change.
-                    if (ReWrite["type"].ToString().ToLower().Equals("jump"))
+                    if (rewrite["type"].ToString().ToLower().Equals("jump"))
                     {
-                        string redirectValue = Regex.Replace(searchValue, userReWrite.Key.ToString(), ReWrite["Redirect"].ToString(), RegexOptions.IgnoreCase);
+                        string redirectValue = Regex.Replace(searchValue, userReWrite.Key.ToString(), rewrite["Redirect"].ToString(), RegexOptions.IgnoreCase);
                         int i = redirectValue.IndexOf('?');
                         if (i > -1)
                         {
@@ -52,19 +52,18 @@ namespace Ralrotix.Web.HttpHandlers
 
                         return base.GetHandler(context, requestType, redirectValue, path);
                     }
-                    else if (ReWrite["type"].ToString().ToLower().Equals("type"))
+                    else if (rewrite["type"].ToString().ToLower().Equals("type"))
                     {
                         // Type.GetType needs an assembly-qualified name unless the type is in the
                         // calling or core assembly. A null type or non-handler falls through to
                         // the next pattern.
-                        Type type = Type.GetType(ReWrite["Redirect"].ToString());
+                        Type type = Type.GetType(rewrite["Redirect"].ToString());
                         if (type != null)
                         {
                             object obj = Activator.CreateInstance(type);
                             if (obj is IHttpHandler)
                             {
-                                IHttpHandler handler = (IHttpHandler)obj;
-                                return handler;
+                                return (IHttpHandler)obj;
                             }
                         }
                     }

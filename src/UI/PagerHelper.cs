@@ -25,14 +25,12 @@ namespace Ralrotix.Web.UI
         /// <param name="toDisplayCount">ÏÔÊ¾Ò³Êý</param>
         public static string Pager(this HtmlHelper htmlHelper, int currentPage, int pageSize, int totalCount, int toDisplayCount)
         {
-            RenderPager rp = new RenderPager(htmlHelper.ViewContext, currentPage, pageSize, totalCount, toDisplayCount);
-            return rp.RenderHtml();
+            return new RenderPager(htmlHelper.ViewContext, currentPage, pageSize, totalCount, toDisplayCount).RenderHtml();
         }
 
         public static string Pager(this HtmlHelper htmlHelper, int currentPage, int pageSize, int totalCount)
         {
-            RenderPager rp = new RenderPager(htmlHelper.ViewContext, currentPage, pageSize, totalCount, defaultDisplayCount);
-            return rp.RenderHtml();
+            return new RenderPager(htmlHelper.ViewContext, currentPage, pageSize, totalCount, defaultDisplayCount).RenderHtml();
         }
 
         /// <summary>

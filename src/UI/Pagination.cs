@@ -58,14 +58,12 @@ namespace Ralrotix.Web.UI
         private string CreateUrl(int pageNumber)
         {
             String queryStr = CreateQueryString(_request.QueryString);
-            string url = string.Empty;
             string filePath = _request.FilePath;
             // The existing query string is kept and the page parameter appended after it.
             if (queryStr.Length > 0)
-                url = filePath + "?" + queryStr + "&" + PagesName + "=" + pageNumber.ToString();
+                return filePath + "?" + queryStr + "&" + PagesName + "=" + pageNumber.ToString();
             else
-                url = filePath + "?" + PagesName + "=" + pageNumber.ToString();
-            return url;
+                return filePath + "?" + PagesName + "=" + pageNumber.ToString();
         }
 
         private string CreateQueryString(System.Collections.Specialized.NameValueCollection values)

@@ -35,32 +35,30 @@ namespace Ralrotix.Web.UI
             this.toDisplayCount = toDisplayCount;
 
             string url = viewContext.RequestContext.HttpContext.Request.RawUrl;
-            string result = "";
             Regex indexRegex = new Regex("pageIndex=(\\d+)|pageIndex=", RegexOptions.IgnoreCase);
             MatchCollection matchUrl = indexRegex.Matches(url);
             if (matchUrl.Count > 0)
             {
-                result = url.Replace(matchUrl[0].ToString(), "pageIndex=[%page%]");
+                pagelink = url.Replace(matchUrl[0].ToString(), "pageIndex=[%page%]");
             }
             else
             {
                 if (url.IndexOf("?") < 0)
                 {
-                    result = url + "?pageIndex=[%page%]";
+                    pagelink = url + "?pageIndex=[%page%]";
                 }
                 else
                 {
-                    result = url + "&pageIndex=[%page%]";
+                    pagelink = url + "&pageIndex=[%page%]";
                 }
             }
-            pagelink = result;
         }
 
         public string RenderHtml()
         {
             if (totalCount <= pageSize)
                 return string.Empty;
-            int pagecount = (int)Math.Ceiling((double)totalCount / (double)pageSize);
+            int pagecount = (int)Math.Ceiling((double)totalCount / pageSize);
             int startPos = 1;
             int endPos = toDisplayCount;
             if (pagecount < toDisplayCount)
@@ -122,10 +120,9 @@ namespace Ralrotix.Web.UI
             return sb.ToString();
         }
 
-        private string GeneratePageLink(string linkText, int PageNumber)
+        private string GeneratePageLink(string linkText, int pageNumber)
         {
-            string link = string.Format(" <a href=\"{0}\">{1}</a> ",HttpUtility.HtmlAttributeEncode(pagelink.Replace("[%page%]", PageNumber.ToString())), linkText);
-            return link;
+            return string.Format(" <a href=\"{0}\">{1}</a> ",HttpUtility.HtmlAttributeEncode(pagelink.Replace("[%page%]", pageNumber.ToString())), linkText);
         }
     }
 }
